@@ -1,0 +1,11 @@
+// Stand-in for UnityEngine.SpriteRenderer (Unity engine 2D rendering): keeps sprite, tint and flips.
+namespace UnityEngine
+{
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+        public bool flipX { get; set; }
+        public bool flipY { get; set; }
+    }
+}
