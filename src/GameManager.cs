@@ -221,7 +221,7 @@ public class GameManager : MonoBehaviour
         if (!showedContinuePopup && player.Score > 2) 
         {
             showedContinuePopup = true;
-            UIManager.inGameUI.ShowPopup(InGameUI.PopupUIType.CONTINUE);
+            UIManager.inGameUI.ShowPopup(Array.IndexOf(UIManager.inGameUI.popups, UIManager.inGameUI.continuePopup));
         } 
         else 
         {

@@ -1,0 +1,9 @@
+/// <summary>
+/// The kinds of decoration that squash on a platform.
+/// </summary>
+public enum DecorationType
+{
+    Bush,
+    Grass1,
+    Grass2
+}

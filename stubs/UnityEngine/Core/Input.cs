@@ -1,0 +1,90 @@
+// Stand-in for UnityEngine.Input and UnityEngine.KeyCode (Unity engine input): button and key state fed
+// by the console player and tests through PressButton / ReleaseButton / TapKey; "down" and "up" last one
+// frame, as in the engine.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Input
+    {
+        private static readonly HashSet<string> buttonsHeld = new HashSet<string>();
+        private static readonly HashSet<string> buttonsDown = new HashSet<string>();
+        private static readonly HashSet<string> buttonsUp = new HashSet<string>();
+        private static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> keysTapped = new HashSet<KeyCode>();
+
+        public static bool GetButton(string buttonName) => buttonsHeld.Contains(buttonName);
+        public static bool GetButtonDown(string buttonName) => buttonsDown.Contains(buttonName);
+        public static bool GetButtonUp(string buttonName) => buttonsUp.Contains(buttonName);
+        public static bool GetKey(KeyCode key) => keysHeld.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
+
+        /// <summary>Stand-in API: the button goes down (held from the next frame on; "down" for one frame).</summary>
+        public static void PressButton(string buttonName)
+        {
+            if (buttonsHeld.Add(buttonName)) buttonsDown.Add(buttonName);
+        }
+
+        /// <summary>Stand-in API: the button goes up ("up" for the next frame).</summary>
+        public static void ReleaseButton(string buttonName)
+        {
+            if (buttonsHeld.Remove(buttonName)) buttonsUp.Add(buttonName);
+        }
+
+        /// <summary>Stand-in API: the key is down and held for the next frame, and up the frame after.</summary>
+        public static void TapKey(KeyCode key)
+        {
+            keysHeld.Add(key);
+            keysDown.Add(key);
+            keysTapped.Add(key);
+        }
+
+        internal static void EndFrame()
+        {
+            buttonsDown.Clear();
+            buttonsUp.Clear();
+            keysDown.Clear();
+            keysUp.Clear();
+            foreach (KeyCode key in keysTapped)
+            {
+                keysHeld.Remove(key);
+                keysUp.Add(key);
+            }
+            keysTapped.Clear();
+        }
+
+        internal static void Reset()
+        {
+            buttonsHeld.Clear();
+            buttonsDown.Clear();
+            buttonsUp.Clear();
+            keysHeld.Clear();
+            keysDown.Clear();
+            keysUp.Clear();
+            keysTapped.Clear();
+        }
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        UpArrow = 273,
+        DownArrow = 274,
+        RightArrow = 275,
+        LeftArrow = 276,
+        LeftShift = 304,
+        Mouse0 = 323,
+        Mouse1 = 324,
+        Mouse2 = 325
+    }
+}

@@ -1,0 +1,57 @@
+// Stand-in for UnityEngine.Collider2D (Unity 2D physics): base of the 2D colliders; its world shape
+// follows the transform's position, z rotation and lossy scale.
+namespace UnityEngine
+{
+    public abstract class Collider2D : Behaviour
+    {
+        private bool m_IsTrigger;
+        private Vector2 m_Offset;
+        private PhysicsMaterial2D m_SharedMaterial;
+
+        // Registry bookkeeping for Physics2D (set on registration, so a clone gets its own).
+        internal long physicsId;
+
+        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
+        public Vector2 offset { get => m_Offset; set => m_Offset = value; }
+        public PhysicsMaterial2D sharedMaterial { get => m_SharedMaterial; set => m_SharedMaterial = value; }
+
+        /// <summary>The Rigidbody2D on this GameObject or the nearest parent, or null (static collider).</summary>
+        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
+
+        /// <summary>World-space axis-aligned box around the collider.</summary>
+        public Bounds bounds
+        {
+            get
+            {
+                Shape2D s = GetWorldShape();
+                Vector3 z = transform.position;
+                return new Bounds(new Vector3((s.minX + s.maxX) * 0.5f, (s.minY + s.maxY) * 0.5f, z.z),
+                                  new Vector3(s.maxX - s.minX, s.maxY - s.minY, 0f));
+            }
+        }
+
+        public bool OverlapPoint(Vector2 point) => GetWorldShape().Contains(point);
+
+        internal abstract Shape2D GetWorldShape();
+
+        /// <summary>World centre of the collider: the transform's point at offset.</summary>
+        internal Vector2 WorldCenter(Transform t, Quaternion q, Vector3 lossy)
+        {
+            Vector3 p = t.position;
+            Vector3 o = q * new Vector3(m_Offset.x * lossy.x, m_Offset.y * lossy.y, 0f);
+            return new Vector2(p.x + o.x, p.y + o.y);
+        }
+
+        internal override void Engine_OnAdded()
+        {
+            base.Engine_OnAdded();
+            Physics2D.Register(this);
+        }
+
+        internal override void Engine_OnCloned(Component original)
+        {
+            base.Engine_OnCloned(original);
+            Physics2D.Register(this);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for UnityEngine.PhysicsMaterial2D (Unity 2D physics): friction and bounciness holder; the
+// plain physics here has no collision response, so the values are only kept.
+namespace UnityEngine
+{
+    public class PhysicsMaterial2D : Object
+    {
+        public float friction = 0.4f;
+        public float bounciness;
+
+        public PhysicsMaterial2D() { }
+        public PhysicsMaterial2D(string name) { this.name = name; }
+    }
+}

@@ -1,0 +1,74 @@
+// Stand-in for UnityEngine.Animator (Unity engine animation): keeps trigger and float parameters; no
+// clip is played. The scene registers, per trigger, what the clip's animation events would do
+// (RegisterEvent); SetTrigger on an active, enabled animator runs them at once and consumes the
+// trigger. Triggers with nothing registered, or set while inactive, stay set until ResetTrigger.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Animator : Behaviour
+    {
+        public float speed { get; set; } = 1f;
+
+        private List<string> eventTriggers = new List<string>();
+        private List<Action> eventCallbacks = new List<Action>();
+        private HashSet<string> setTriggers = new HashSet<string>();
+        private Dictionary<string, float> floats = new Dictionary<string, float>();
+
+        // Stand-in only: what the animation clip reached by `trigger` does through its animation
+        // events (e.g. a screen's Hide clip ends by calling its Disable method).
+        public void RegisterEvent(string trigger, Action callback)
+        {
+            eventTriggers.Add(trigger);
+            eventCallbacks.Add(callback);
+        }
+
+        public void SetTrigger(string name)
+        {
+            List<Action> callbacks = new List<Action>();
+            for (int i = 0; i < eventTriggers.Count; i++)
+                if (eventTriggers[i] == name) callbacks.Add(eventCallbacks[i]);
+
+            if (callbacks.Count == 0 || !enabled || !gameObject.activeInHierarchy)
+            {
+                setTriggers.Add(name);
+                return;
+            }
+            setTriggers.Remove(name);
+            foreach (Action callback in callbacks)
+                callback();
+        }
+
+        public void ResetTrigger(string name)
+        {
+            setTriggers.Remove(name);
+        }
+
+        // Stand-in only: whether a trigger is still set (not consumed, not reset).
+        public bool IsTriggerSet(string name)
+        {
+            return setTriggers.Contains(name);
+        }
+
+        public void SetFloat(string name, float value)
+        {
+            floats[name] = value;
+        }
+
+        public float GetFloat(string name)
+        {
+            float value;
+            return floats.TryGetValue(name, out value) ? value : 0f;
+        }
+
+        internal override void Engine_OnCloned(Component original)
+        {
+            // The copy keeps the registered events (same callbacks) but owns its parameter state.
+            eventTriggers = new List<string>(eventTriggers);
+            eventCallbacks = new List<Action>(eventCallbacks);
+            setTriggers = new HashSet<string>(setTriggers);
+            floats = new Dictionary<string, float>(floats);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.UI.Graphic (Unity UI): the tint and raycast flag of a UI element; nothing is drawn.
+namespace UnityEngine.UI
+{
+    public class Graphic : MonoBehaviour
+    {
+        public Color color { get; set; } = Color.white;
+        public bool raycastTarget { get; set; } = true;
+    }
+}
