@@ -113,9 +113,9 @@ public static partial class MainScene
         SceneKit.Button("CancelContinueButton", inGame.continuePopup, inGame.OnCancelContinue);
 
         // The boost timers sit on the canvas itself, over every screen; the managers show them.
-        headStartBoostManager.headStartBoostTimerUIParent = SceneKit.Ui("HeadStartBoostTimer", canvas).gameObject;
+        headStartBoostManager.headStartBoostTimerUIParent = SceneKit.Ui("HeadStartBoostTimer", canvas, false).gameObject;
         headStartBoostManager.headStartBoostTimerText = SceneKit.Text("HeadStartBoostTimerText", headStartBoostManager.headStartBoostTimerUIParent.transform);
-        trajectoryBoostManager.trajectoryBoostTimerUIParent = SceneKit.Ui("TrajectoryBoostTimer", canvas).gameObject;
+        trajectoryBoostManager.trajectoryBoostTimerUIParent = SceneKit.Ui("TrajectoryBoostTimer", canvas, false).gameObject;
         trajectoryBoostManager.trajectoryBoostTimerText = SceneKit.Text("TrajectoryBoostTimerText", trajectoryBoostManager.trajectoryBoostTimerUIParent.transform);
 
         // ---------- Tutorial (an overlay on the in-game screen) ----------

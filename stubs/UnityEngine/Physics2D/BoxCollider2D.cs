@@ -10,17 +10,13 @@ namespace UnityEngine
 
         public Vector2 size { get => m_Size; set => m_Size = value; }
 
-        internal override Shape2D GetWorldShape()
+        internal override Shape2D MakeShape(Vector2 center, Quaternion rotation, Vector3 lossy)
         {
-            Transform t = transform;
-            Quaternion q = t.rotation;
-            Vector3 lossy = t.lossyScale;
-            Vector3 right = q * Vector3.right;
+            Vector3 right = rotation * Vector3.right;
             Vector2 ax = new Vector2(right.x, right.y);
             float len = ax.magnitude;
             ax = len > 1e-6f ? ax / len : Vector2.right;
-            return Shape2D.Box(WorldCenter(t, q, lossy), ax,
-                Math.Abs(m_Size.x * lossy.x) * 0.5f, Math.Abs(m_Size.y * lossy.y) * 0.5f);
+            return Shape2D.Box(center, ax, Math.Abs(m_Size.x * lossy.x) * 0.5f, Math.Abs(m_Size.y * lossy.y) * 0.5f);
         }
     }
 }

@@ -10,12 +10,9 @@ namespace UnityEngine
 
         public float radius { get => m_Radius; set => m_Radius = value; }
 
-        internal override Shape2D GetWorldShape()
+        internal override Shape2D MakeShape(Vector2 center, Quaternion rotation, Vector3 lossy)
         {
-            Transform t = transform;
-            Vector3 lossy = t.lossyScale;
-            float scale = Math.Max(Math.Abs(lossy.x), Math.Abs(lossy.y));
-            return Shape2D.Circle(WorldCenter(t, t.rotation, lossy), m_Radius * scale);
+            return Shape2D.Circle(center, m_Radius * Math.Max(Math.Abs(lossy.x), Math.Abs(lossy.y)));
         }
     }
 }

@@ -32,15 +32,25 @@ namespace UnityEngine
 
         public bool OverlapPoint(Vector2 point) => GetWorldShape().Contains(point);
 
-        internal abstract Shape2D GetWorldShape();
-
-        /// <summary>World centre of the collider: the transform's point at offset.</summary>
-        internal Vector2 WorldCenter(Transform t, Quaternion q, Vector3 lossy)
+        /// <summary>World shape from the transform's point at offset, world rotation and lossy scale.</summary>
+        internal Shape2D GetWorldShape()
         {
-            Vector3 p = t.position;
-            Vector3 o = q * new Vector3(m_Offset.x * lossy.x, m_Offset.y * lossy.y, 0f);
-            return new Vector2(p.x + o.x, p.y + o.y);
+            // One walk up the hierarchy, composing as Transform.TransformPoint does.
+            Vector3 center = new Vector3(m_Offset.x, m_Offset.y, 0f);
+            Quaternion rotation = Quaternion.identity;
+            Vector3 lossy = Vector3.one;
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                Vector3 ls = t.localScale;
+                Quaternion lr = t.localRotation;
+                center = t.localPosition + lr * Vector3.Scale(ls, center);
+                rotation = lr * rotation;
+                lossy = Vector3.Scale(ls, lossy);
+            }
+            return MakeShape(new Vector2(center.x, center.y), rotation, lossy);
         }
+
+        internal abstract Shape2D MakeShape(Vector2 center, Quaternion rotation, Vector3 lossyScale);
 
         internal override void Engine_OnAdded()
         {

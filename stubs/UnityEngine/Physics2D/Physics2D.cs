@@ -67,17 +67,43 @@ namespace UnityEngine
 
         private static bool InScene(GameObject go) => go != null && !go.isPrefab && go.activeInHierarchy;
 
+        private static readonly Dictionary<GameObject, Rigidbody2D> bodyOwners = new Dictionary<GameObject, Rigidbody2D>(ReferenceEqualityComparer.Instance);
+
+        // Gathers the in-scene bodies; false when none is simulated (then there is nothing to step).
+        private static bool CollectBodies()
+        {
+            bodies.RemoveAll(RemoveDestroyed);
+            bodyOwners.Clear();
+            bool any = false;
+            foreach (Rigidbody2D b in bodies)
+            {
+                if (!InScene(b.gameObject)) continue;
+                bodyOwners[b.gameObject] = b;
+                any |= b.simulated;
+            }
+            return any;
+        }
+
+        // The body a collider belongs to: the nearest one up its hierarchy (as attachedRigidbody).
+        private static Rigidbody2D OwnerOf(Collider2D c)
+        {
+            if (bodyOwners.Count == 0) return null;
+            for (Transform t = c.transform; t != null; t = t.parent)
+                if (bodyOwners.TryGetValue(t.gameObject, out Rigidbody2D b)) return b;
+            return null;
+        }
+
         // Gathers the enabled colliders of active in-scene objects with their world shapes.
         private static void CollectEntries()
         {
             entryCount = 0;
             colliders.RemoveAll(RemoveDestroyed);
-            bodies.RemoveAll(RemoveDestroyed);
             foreach (Collider2D c in colliders)
             {
                 if (!c.enabled || !InScene(c.gameObject)) continue;
+                Rigidbody2D body = OwnerOf(c);
+                if (body != null && !body.simulated) continue;
                 if (entryCount == entries.Length) Array.Resize(ref entries, entries.Length * 2);
-                Rigidbody2D body = c.attachedRigidbody;
                 entries[entryCount++] = new Entry
                 {
                     collider = c,
@@ -105,9 +131,14 @@ namespace UnityEngine
         /// <summary>One physics step, called by the engine loop after the FixedUpdate messages.</summary>
         internal static void Simulate(float dt)
         {
-            CollectEntries();
             currentPairs.Clear();
             pending.Clear();
+            if (!CollectBodies())
+            {
+                previousPairs.Clear();
+                return;
+            }
+            CollectEntries();
 
             bodySnapshot.Clear();
             bodySnapshot.AddRange(bodies);
