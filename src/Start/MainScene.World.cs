@@ -26,6 +26,8 @@ public static partial class MainScene
     public static Vector3 playerStartPosition = new Vector3(-5f, -0.15f + PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS, 0f);
 
     private static readonly SfxManager.SfxAudioId[] SfxIds = (SfxManager.SfxAudioId[])Enum.GetValues(typeof(SfxManager.SfxAudioId));
+    // Clip lengths in SfxAudioId order: NONE, SQUASH (outlasts a full hold), JUMP, BOUNCEBACK, LAND,
+    // SMACK, GAMEOVER, WATERFALL (looped), SPLASH, CARROT, HEADSTART, PURCHASE, UICLICK.
     private static readonly float[] SfxLengths = { 0f, 2.2f, 0.4f, 0.4f, 0.3f, 0.5f, 1.5f, 3f, 0.8f, 0.3f, 1.5f, 0.8f, 0.1f };
 
     static void BuildWorld()
@@ -227,6 +229,7 @@ public static partial class MainScene
         terrainIllustrator.material = new Material(Shader.Find("Unlit/TerrainIllustratorShader"));
         terrainIllustrator.illustrationLayerPrefab = SceneKit.Prefab(SceneKit.Obj("IllustrationLayer"));
         terrainIllustrator.terrainContainer = terrainContainer;
+        // Awake recomputes it from the camera's (aspect-corrected) size.
         terrainIllustrator.CAMERA_BOTTOM_LIMIT = -CameraSize * 2f;
     }
 
