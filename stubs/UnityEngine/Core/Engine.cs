@@ -66,7 +66,7 @@ namespace UnityEngine
                 while (true)
                 {
                     float step = Time.fixedDeltaTime;
-                    if (step < 0.0001f || fixedAccumulator < step - 1e-6) break;
+                    if (fixedAccumulator < step - 1e-6) break;
                     fixedAccumulator -= step;
                     Time.BeginFixedStep(step);
                     try

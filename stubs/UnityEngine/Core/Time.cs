@@ -20,7 +20,13 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup => (float)unscaledExact;
         public static int frameCount { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        // Clamped to 0.0001 when set, as the engine does.
+        public static float fixedDeltaTime
+        {
+            get { return fixedDeltaTimeValue; }
+            set { fixedDeltaTimeValue = Mathf.Max(value, 0.0001f); }
+        }
+        private static float fixedDeltaTimeValue = 0.02f;
 
         public static float timeScale
         {
