@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -48,6 +49,35 @@ public abstract class GameTest : IDisposable
     }
 
     protected static PlayerController Player => GameManager.Instance.player;
+
+    /// <summary>
+    /// Seconds to hold so that the jump from where the bunny stands lands on the platform's
+    /// centre: x = vx k t, y = vy k t + g t^2 / 2, with k the charge times JUMP_CHARGE_SCALE and
+    /// 0.1 s added to every hold by the game.
+    /// </summary>
+    protected static float HoldTimeTo(GameObject platform)
+    {
+        Vector3 from = Player.transform.position;
+        Vector3 to = platform.transform.position;
+        float dx = to.x - from.x;
+        float dy = to.y + PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS - from.y;
+        Vector2 v = Player.BASE_JUMP_VELOCITY;
+        float k = Mathf.Sqrt(-Player.GRAVITY.y * dx * dx / (2 * v.x * v.x * (v.y / v.x * dx - dy)));
+        return k / PlayerController.JUMP_CHARGE_SCALE - 0.1f;
+    }
+
+    /// <summary>Holds the screen for that long, releases it and lets the jump play out.</summary>
+    protected static void Jump(float holdSeconds, float thenWait = 1.5f)
+    {
+        Play("press", "wait " + holdSeconds.ToString(CultureInfo.InvariantCulture), "release",
+            "wait " + thenWait.ToString(CultureInfo.InvariantCulture));
+    }
+
+    /// <summary>The flat platform the given number of platforms ahead of the one landed on.</summary>
+    protected static GameObject PlatformAhead(GameObject landedOn, int offset)
+    {
+        return MountainGenerator.Instance.GetPlatformRelativeToThisPlatform(landedOn, offset);
+    }
 
     public virtual void Dispose()
     {
