@@ -18,11 +18,8 @@ public class DebugUIManager : MonoBehaviour {
 		debugText.text = GetTimeStamp() + text;
 	}
 
-	/// <summary>
-	/// Reuses Print, so the newest line gets one stamp and the whole text one more at the front.
-	/// </summary>
 	public void Append(string text) {
-		Print(debugText.text + "\n" + GetTimeStamp() + text);
+		debugText.text = debugText.text + "\n" + GetTimeStamp() + text;
 	}
 	
 	public void Clear() {

@@ -283,8 +283,7 @@ public class GameManager : MonoBehaviour
         UIManager.mainMenuUI.headstartBoost.GetComponent<Animator>().enabled = false;
         UIManager.mainMenuUI.headstartBoost.transform.localRotation = Quaternion.identity;
         HeadStartBoostManager.Instance.OnHeadStartBoostPurchased();
-        // 200 is added to Carrots here while being reported as carrots spent.
-        PlayerDataManager.Instance.Carrots += numCarrots;
+        PlayerDataManager.Instance.Carrots -= numCarrots;
         AnalyticsManager.Instance.CarrotsSpent(numCarrots, "headstart");
 
         UIManager.mainMenuUI.UpdateCarrotsText(true);
@@ -299,7 +298,7 @@ public class GameManager : MonoBehaviour
         UIManager.mainMenuUI.trajectoryBoost.GetComponent<Animator>().enabled = false;
         UIManager.mainMenuUI.trajectoryBoost.transform.localRotation = Quaternion.identity;
         TrajectoryBoostManager.Instance.OnTrajectoryBoostPurchased();
-        PlayerDataManager.Instance.Carrots += numCarrots;
+        PlayerDataManager.Instance.Carrots -= numCarrots;
         AnalyticsManager.Instance.CarrotsSpent(numCarrots, "trajectory");
 
         UIManager.mainMenuUI.UpdateCarrotsText(true);

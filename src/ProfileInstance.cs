@@ -38,9 +38,9 @@ public class ProfileInstance : MonoBehaviour
         {
             scores.Add(key, score);
         }
-        // Stores the new score only if it beats the current value, but CurrentPlayer always takes
-        // the latest score, so later comparisons use the last round.
-        if (scores.ContainsKey(key) && score > CurrentPlayer.Value)
+        // Stores the new score only if it beats the stored best; CurrentPlayer takes the latest
+        // score.
+        if (scores.ContainsKey(key) && score > scores[key])
         {
             scores.Remove(key);
             scores.Add(key, score);

@@ -275,6 +275,7 @@ public class ShopUIController : MonoBehaviour, IUIController
         unlockAtMountainPopup.gameObject.SetActive(false);
         getCarrotsPopup.gameObject.SetActive(false);
         buyBunnyPopup.gameObject.SetActive(false);
+        saudiGamerPopup.gameObject.SetActive(false);
         IAPWarningPopup.gameObject.SetActive(false);
     }
 

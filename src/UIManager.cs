@@ -67,26 +67,6 @@ public class UIManager : MonoBehaviour
         ShowOnly(peakRewardUI, hideOthersImmediately);
     }
 
-    /// <summary>
-    /// The main menu's shop button: the main menu slides out and the shop comes in. Its back
-    /// button calls ShowMainMenuUI(false, true).
-    /// </summary>
-    public void ShowShopUI()
-    {
-        mainMenuUI.DisableInput();
-        mainMenuUI.HideSlide();
-        shopUI.Show();
-        shopUI.EnableInput();
-    }
-
-    /// <summary>
-    /// The main menu's credits button. Its back button calls ShowMainMenuUI(false).
-    /// </summary>
-    public void ShowCreditsUI()
-    {
-        ShowOnly(creditsUI, false);
-    }
-
     private void ShowOnly(IUIController screen, bool hideOthersImmediately)
     {
         HideOthers(screen, hideOthersImmediately);

@@ -48,8 +48,23 @@ public static partial class MainScene
         mainMenu.carrotIcon = SceneKit.Animator(SceneKit.Image("MenuCarrotIcon", mainMenuRoot).gameObject);
 
         SceneKit.Button("PlayButton", mainMenuRoot, () => gameManager.Play(true));
-        SceneKit.Button("ShopButton", mainMenuRoot, uiManager.ShowShopUI);
-        SceneKit.Button("CreditsButton", mainMenuRoot, uiManager.ShowCreditsUI);
+        // The shop button slides the main menu out and the shop in (its back button slides them back);
+        // the credits button swaps the main menu for the credits (its back button calls ShowMainMenuUI).
+        UnityEngine.Events.UnityAction openShop = () =>
+        {
+            mainMenu.DisableInput();
+            mainMenu.HideSlide();
+            uiManager.shopUI.Show();
+            uiManager.shopUI.EnableInput();
+        };
+        SceneKit.Button("ShopButton", mainMenuRoot, openShop);
+        SceneKit.Button("CreditsButton", mainMenuRoot, () =>
+        {
+            mainMenu.DisableInput();
+            mainMenu.Hide();
+            uiManager.creditsUI.Show();
+            uiManager.creditsUI.EnableInput();
+        });
         SceneKit.Button("MenuCarrotsButton", mainMenuRoot, () => mainMenu.ShowPopup(mainMenu.getCarrotsPopup.gameObject));
         SceneKit.Button("MuteMusicButton", mainMenuRoot, () => MusicManager.Instance.MuteMusic());
         SceneKit.Button("UnmuteMusicButton", mainMenuRoot, () => MusicManager.Instance.UnMuteMusic());
@@ -82,7 +97,7 @@ public static partial class MainScene
         mainMenu.headstartDisabledButton = SceneKit.Image("HeadstartDisabledButton", mainMenu.headstartPopup, false).gameObject;
         mainMenu.getCarrotsPopup = SceneKit.Ui("MenuGetCarrotsPopup", mainMenu.mainMenuPopups, false);
         SceneKit.Text("MenuGetCarrotsText", mainMenu.getCarrotsPopup, "Get more carrots in the shop");
-        Button menuGetCarrots = SceneKit.Button("MenuGetCarrotsButton", mainMenu.getCarrotsPopup, uiManager.ShowShopUI);
+        Button menuGetCarrots = SceneKit.Button("MenuGetCarrotsButton", mainMenu.getCarrotsPopup, openShop);
         menuGetCarrots.onClick.AddListener(() => uiManager.shopUI.ShowPanel(1));
         mainMenu.popups = new[] { mainMenu.trajectoryPopup, mainMenu.headstartPopup, mainMenu.getCarrotsPopup };
 

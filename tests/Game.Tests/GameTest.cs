@@ -20,6 +20,10 @@ public abstract class GameTest : IDisposable
     {
         Engine.Reset();
         PlayerPrefs.FilePath = prefsFile;
+        UnityEngine.Analytics.Analytics.recordedEvents.Clear();
+        Firebase.Analytics.FirebaseAnalytics.recordedEvents.Clear();
+        UnityEngine.Advertisements.Advertisement.SetResultForTests(null);
+        UnityEngine.Purchasing.StoreStandIn.SetPaidForTests(false);
         Start();
     }
 
