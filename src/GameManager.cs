@@ -56,6 +56,7 @@ public class GameManager : MonoBehaviour
     private bool usedHeadstart, usedTrajectory;
     private float trajectoryDuration;
     private bool showedContinuePopup;
+    private int highscoreAtRoundStart;
     [HideInInspector] public bool usedContinue;
 
     /// <summary>
@@ -165,6 +166,7 @@ public class GameManager : MonoBehaviour
         // before any carrots are collected.
         roundStartTime = DateTime.Now;
         carrotsAtRoundStart = PlayerDataManager.Instance.Carrots;
+        highscoreAtRoundStart = PlayerDataManager.Instance.Highscore;
         // Boost usage is recorded from its state at round start. A boost bought mid-round is not
         // counted.
         usedTrajectory = TrajectoryBoostManager.Instance.IsTrajectoryBoostActivated;
@@ -242,9 +244,9 @@ public class GameManager : MonoBehaviour
                 usedTrajectory && trajectoryDuration == 0.0f ? durationMinutes : trajectoryDuration,
                 player.SelectedBunny.bunnyName
             );
-            // Compared before any highscore update so the analytics event fires only on a strict
-            // improvement.
-            if (player.Score > PlayerDataManager.Instance.Highscore)
+            // Compared with the highscore at round start (the Score setter has already raised the
+            // stored one), so the event fires only on a strict improvement.
+            if (player.Score > highscoreAtRoundStart)
             {
                 AnalyticsManager.Instance.NewHighscore(
                     player.Score,

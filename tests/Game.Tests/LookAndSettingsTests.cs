@@ -171,15 +171,8 @@ public class LookAndSettingsTests : GameTest
         float hold = HoldTimeTo(PlatformAhead(landed, 1));
         Play("press", "wait " + hold.ToString(CultureInfo.InvariantCulture), "release");
         float furthest = 0f;
-        bool smacked = false;
-        RunUntil(() =>
-        {
-            smacked |= Player.State == PlayerController.BunnyState.SMACKING || Player.State == PlayerController.BunnyState.TIPPINGOVER;
-            furthest = Math.Max(furthest, Math.Abs(camera.transform.position.y - rest));
-            return false;
-        }, 1f);
-        File.AppendAllText("/tmp/run-i8/dbg.txt", $"smacked {smacked} furthest {furthest} state {Player.State} cause {Player.causeOfDeath}\n");
-        Assert.True(smacked);
+        RunUntil(() => { furthest = Math.Max(furthest, Math.Abs(camera.transform.position.y - rest)); return false; }, 1f);
+        Assert.Contains(Player.causeOfDeath, new[] { "slope", "corner" });
         Assert.InRange(furthest, 0.2f, 0.51f);
     }
 

@@ -5,16 +5,18 @@ using Xunit;
 public class PeakTests : GameTest
 {
     /// <summary>
-    /// Starts a round past the tutorial and hops flat platform to flat platform up to the peak of
-    /// the mountain numbered n; returns 0.3 s or so after landing there.
+    /// Starts a round past the tutorial (with a head start, onto the first mountain's peak past
+    /// the first) and hops flat platform to flat platform up to the peak of the mountain numbered
+    /// n; returns 0.3 s or so after landing there.
     /// </summary>
-    private static Mountain PlayToPeakOf(int n)
+    private static Mountain PlayToPeakOf(int n, bool headStart = false)
     {
         PlayerDataManager.Instance.TutorialCompleted = true;
-        Play("click PlayButton", "wait 1.5");
+        Play("click PlayButton", headStart ? "wait 4" : "wait 1.5");
         MountainGenerator generator = MountainGenerator.Instance;
-        int a = 0;
-        GameObject on = generator.Mountains[0].StartingPlatform;
+        int a = headStart ? 1 : 0;
+        GameObject on = headStart ? generator.Mountains[1].PeakPlatform : generator.Mountains[0].StartingPlatform;
+        Assert.True(Mathf.Abs(on.transform.position.x - Player.transform.position.x) < 1, "not where the round starts");
         while (true)
         {
             Mountain m = generator.Mountains[a];
@@ -52,17 +54,20 @@ public class PeakTests : GameTest
     [Fact]
     public void RewardBunnyOnMountainFourIsShownInSlowMotionAndOwned()
     {
+        // Best peak 3 and a head start bought a moment ago: the round springs onto mountain 3's peak.
         PlayerDataManager.Instance.TeaseBunnyLocation = 4;
-        Play("click ShopButton", "wait 1");
+        PlayerDataManager.Instance.HighestPeakReached = 3;
+        PlayerPrefs.SetString("LAST_TIME_OF_HEAD_START_BOOST_ACTIVATION_KEY", System.DateTime.Now.ToString());
+        Play("click ReloadButton", "wait 1", "click ShopButton", "wait 1");
         string rewardName = BunniesManager.Instance.GetBunny(MainScene.RewardBunnyId).bunnyName;
         Text shopName = GameObject.Find(rewardName.Replace(" ", "") + "Name").GetComponent<Text>();
         Assert.Equal("???", shopName.text);
         Play("click ShopBackButton", "wait 1");
         float size = Camera.main.orthographicSize;
 
-        Mountain mountain = PlayToPeakOf(4);
+        Mountain mountain = PlayToPeakOf(4, true);
         PeakSkin reward = mountain.SkinReward;
-        Assert.Null(MountainGenerator.Instance.Mountains[3].SkinReward);
+        Assert.Null(MountainGenerator.Instance.Mountains[1].SkinReward);
         Assert.Equal(4, PlayerDataManager.Instance.HighestPeakReached);
         Assert.False(Player.isControllable);
 

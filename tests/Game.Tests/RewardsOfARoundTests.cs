@@ -44,12 +44,8 @@ public class RewardsOfARoundTests : GameTest
     private void Die()
     {
         Jump(HoldTimeTo(PlatformAhead(landedOn, 1)), 0.2f);
-        System.IO.File.AppendAllText("/tmp/i4/log.txt", $"die state={Player.State} pos={Player.transform.position} landed={landedOn.transform.position} slope={PlatformAhead(landedOn, 1).transform.position} next={PlatformAhead(landedOn, 2).transform.position}\n");
         Assert.True(RunUntil(() => PopupShown || GameOver.gameObject.activeSelf, 3f), "the bunny did not die");
     }
-
-    private static string Text(string name) =>
-        UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Single(t => t.gameObject.name == name).text;
 
     public override void Dispose()
     {
@@ -67,10 +63,10 @@ public class RewardsOfARoundTests : GameTest
         Assert.True(PopupShown);
         Assert.Equal("5", InGame.continueTimer.text);
 
-        Play("click BuyContinueButton", "wait 0.5");
         int balance = PlayerDataManager.Instance.Carrots;
-        Assert.True(balance <= 150 + Player.Score * 8 - 100 && balance >= 50);
-        Assert.Equal(balance.ToString(), InGame.carrotsText.text);
+        Play("click BuyContinueButton", "wait 0.5");
+        Assert.Equal(balance - 100, PlayerDataManager.Instance.Carrots);
+        Assert.Equal((balance - 100).ToString(), InGame.carrotsText.text);
         Assert.False(PopupShown);
         Assert.True(Player.isControllable);
         Assert.Equal(landing, Player.transform.position);
@@ -115,6 +111,8 @@ public class RewardsOfARoundTests : GameTest
         Assert.Contains(Analytics.recordedEvents, e => e.name == "Video Ad Watched" && (string)e.parameters["Reason"] == "continue");
         Assert.Contains(FirebaseAnalytics.recordedEvents, e => e.name == "Video Ad Watched");
         Hop();
+        Die();
+        Assert.True(GameOver.gameObject.activeSelf);
 
         // Cancel ends the round at once.
         StartRound(0, "ReplayButton");
@@ -134,9 +132,9 @@ public class RewardsOfARoundTests : GameTest
         Die();
         Play("click CancelContinueButton", "wait 0.5");
         int score = Player.Score;
-        Assert.Equal(score.ToString(), Text("GameOverScoreText"));
-        Assert.Equal((PlayerDataManager.Instance.Carrots - 20).ToString(), Text("GameOverCarrotsText"));
-        Assert.Equal(score.ToString(), Text("HighscoreText"));
+        Assert.Equal(score.ToString(), GameOver.scoreText.text);
+        Assert.Equal((PlayerDataManager.Instance.Carrots - 20).ToString(), GameOver.carrotsText.text);
+        Assert.Equal(score.ToString(), GameOver.highscoreText.text);
         Assert.True(GameOver.newHighscoreImage.gameObject.activeSelf);
 
         var round = Analytics.recordedEvents.Single(e => e.name == "Round Played").parameters;
@@ -155,8 +153,8 @@ public class RewardsOfARoundTests : GameTest
         StartRound(0, "ReplayButton");
         Die();
         Play("wait 0.5");
-        Assert.Equal("0", Text("GameOverScoreText"));
-        Assert.Equal(score.ToString(), Text("HighscoreText"));
+        Assert.Equal("0", GameOver.scoreText.text);
+        Assert.Equal(score.ToString(), GameOver.highscoreText.text);
         Assert.False(GameOver.newHighscoreImage.gameObject.activeSelf);
         Assert.Single(Analytics.recordedEvents, e => e.name == "Round Played");
         Assert.DoesNotContain(Analytics.recordedEvents, e => e.name == "New Highscore");
@@ -215,7 +213,6 @@ public class RewardsOfARoundTests : GameTest
                     Vector2 v = Player.BASE_JUMP_VELOCITY;
                     float dx = end.x - from.x;
                     var onArc = mountain.SmallCarrots.Where(c => c.transform.position.x > from.x && c.transform.position.x < end.x - 0.5f).ToList();
-                    System.IO.File.AppendAllText("/tmp/i4/log.txt", $"arc i={i} from={from} end={end} carrots={string.Join(" ", mountain.SmallCarrots.Select(c => c.transform.position.ToString()))}\n");
                     Assert.Equal(6, onArc.Count);
                     foreach (GameObject c in onArc)
                     {

@@ -187,12 +187,12 @@ public class RoundTests : GameTest
     }
 
     [Fact]
-    public void NearASlopesFootTheBunnyReboundsAndLandingPastAnEdgeTipsItOver()
+    public void NearASlopesUpperCornerTheBunnyReboundsAndLandingPastAnEdgeTipsItOver()
     {
         StartRound();
         GameObject slope = PlatformAhead(Standing, 1);
         float angle = Mountain.GetCorrectedAngleOfSegment(slope) * Mathf.Deg2Rad;
-        // The bunny's lower right corner (0.75, -0.82) meets the slope 0.25 up from its foot.
+        // The bunny's lower right corner (0.75, -0.82) meets the slope 0.25 from its upper left corner.
         Vector3 touch = Mountain.GetCornerOfPlatform(slope, PlatformCorner.UpperLeft) + new Vector3(Mathf.Cos(angle), Mathf.Sin(angle)) * 0.25f;
         Play("press", Wait(HoldTimeToPoint(touch + new Vector3(-0.75f, 0.82f))), "release");
         Assert.True(RunUntil(() => Velocity.x < 0 && Player.State == State.JUMPING, 1f));
@@ -220,7 +220,7 @@ public class RoundTests : GameTest
         Play("wait 0.9");
         Assert.True(Player.isControllable);
         Play("wait 0.2");
-        Assert.False(Player.isControllable); // ended: the first death past 2 points offers to continue
+        Assert.True(InGame.continuePopup.gameObject.activeInHierarchy); // ended: the first death past 2 points offers to continue
         Play("click CancelContinueButton", "wait 0.5");
         Assert.True(UIManager.Instance.gameOverUI.gameObject.activeSelf);
         Assert.Equal(Player.Score.ToString(), UIManager.Instance.gameOverUI.scoreText.text);

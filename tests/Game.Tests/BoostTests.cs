@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Analytics;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Jobs 13-15: the trajectory and head-start boosts, and the main menu's rewards.</summary>
+public class BoostTests : GameTest
+{
+    static MainMenuUIController Menu => UIManager.Instance.mainMenuUI;
+    static int Carrots => PlayerDataManager.Instance.Carrots;
+
+    static bool Shown(string name) =>
+        UnityEngine.Object.FindObjectsOfType<Button>().Any(b => b.name == name && b.gameObject.activeInHierarchy);
+
+    static List<Transform> Pellets() =>
+        Player.trajectoryRenderer.GetComponentsInChildren<Transform>(true)
+            .Where(t => t.name == "Pellet" && t.gameObject.activeSelf).ToList();
+
+    /// <summary>Reloads the scene (settings' ReloadButton), which shows the main menu from the saved data.</summary>
+    static void Reload() => Play("click ReloadButton", "wait 0.5");
+
+    static GameObject Landed => MountainGenerator.Instance.CurrentMountainInPlay.Platforms
+        .OrderBy(p => (p.transform.position + Vector3.up * 0.971f - Player.transform.position).sqrMagnitude).First();
+
+    /// <summary>Jumps onto the slope ahead and lets the round end.</summary>
+    static void Die()
+    {
+        Jump(HoldTimeTo(PlatformAhead(Landed, 1)), 0.5f);
+        Assert.True(RunUntil(() => UIManager.Instance.gameOverUI.gameObject.activeSelf, 8f), "no game over");
+    }
+
+    /// <summary>Runs frames for that long in wall-clock time, which the boosts' timers count.</summary>
+    static void RunRealSeconds(double seconds)
+    {
+        DateTime end = DateTime.Now.AddSeconds(seconds);
+        while (DateTime.Now < end) { Engine.Frame(); System.Threading.Thread.Sleep(5); }
+    }
+
+    static float DistanceToPath(Vector3 point, List<Vector3> path) =>
+        Enumerable.Range(1, path.Count - 1).Min(i =>
+        {
+            Vector2 a = path[i - 1], ab = (Vector2)path[i] - a;
+            float t = Mathf.Clamp01(Vector2.Dot((Vector2)point - a, ab) / Mathf.Max(ab.sqrMagnitude, 1e-6f));
+            return Vector2.Distance(point, a + ab * t);
+        });
+
+    [Fact]
+    public void TrajectoryBoostIsBoughtAfterARoundDrawsTheJumpsPathAndExpires()
+    {
+        PlayerDataManager.Instance.TutorialCompleted = true;
+        PlayerDataManager.Instance.Carrots = 250;
+        Reload();
+        Assert.False(Shown("TrajectoryBoostButton"));
+        Play("click PlayButton", "wait 1");
+        Die();
+        Play("click HomeButton", "wait 0.5");
+
+        Play("click TrajectoryBoostButton", "click BuyTrajectoryButton");
+        Assert.Equal(50, Carrots);
+        Assert.Equal("50", Menu.carrotsText.text);
+        Assert.Equal("05:00", TrajectoryBoostManager.Instance.trajectoryBoostTimerText.text);
+        Assert.True(TrajectoryBoostManager.Instance.trajectoryBoostTimerUIParent.activeInHierarchy);
+
+        // Squashing lays pellets along the path the jump then takes; landing clears them.
+        Play("wait 1", "click PlayButton", "wait 1", "press", "wait 0.3");
+        List<Vector3> pellets = Pellets().Select(p => p.position).ToList();
+        Assert.NotEmpty(pellets);
+        var path = new List<Vector3>();
+        Play("release");
+        while (Player.State == PlayerController.BunnyState.JUMPING) { path.Add(Player.transform.position); Engine.Frame(); }
+        // Pellets past the landing point lie on the path's continuation, which the bunny does not fly.
+        pellets = pellets.Where(p => p.x <= path.Last().x).ToList();
+        Assert.True(pellets.Count >= 4);
+        Assert.All(pellets, p => Assert.True(DistanceToPath(p, path) < 0.2f, "pellet off the path at " + p));
+        Assert.Empty(Pellets());
+
+        // 298 s ago: the boost, resumed with the reloaded scene, expires a second or two into the round.
+        PlayerPrefs.SetString(Constants.LAST_TIME_OF_TRAJECTORY_BOOST_ACTIVATION_KEY, DateTime.Now.AddSeconds(-298).ToString());
+        Reload();
+        Assert.True(TrajectoryBoostManager.Instance.trajectoryBoostTimerUIParent.activeInHierarchy);
+        Play("click PlayButton", "wait 1");
+        RunRealSeconds(2.5);
+        Assert.False(TrajectoryBoostManager.Instance.trajectoryBoostTimerUIParent.activeInHierarchy);
+        Play("press", "wait 0.3");
+        Assert.Empty(Pellets());
+        Play("release", "wait 1.5");
+        Analytics.recordedEvents.Clear();
+        Die();
+        var round = Analytics.recordedEvents.Last(e => e.name == "Round Played").parameters;
+        Assert.Equal(true, round["Used Trajectory"]);
+        // Recorded at expiry, in seconds since the round started (without expiry: the round's length).
+        float length = Convert.ToSingle(round["Length"]), duration = Convert.ToSingle(round["Trajectory Duration"]);
+        Assert.NotEqual(length, duration);
+        Assert.InRange(duration, 0.01f, length * 60f);
+    }
+
+    [Fact]
+    public void HeadStartBoostLaunchesTheBunnyToTheNextPeakAndResumesAfterARestart()
+    {
+        PlayerDataManager.Instance.TutorialCompleted = true;
+        PlayerDataManager.Instance.Carrots = 250;
+        PlayerDataManager.Instance.HighestPeakReached = 3;
+        PlayerDataManager.Instance.RoundsPlayed = 1;
+        Reload();
+        Assert.False(Shown("HeadstartBoostButton"));
+        PlayerDataManager.Instance.RoundsPlayed = 2;
+        Reload();
+        Play("click HeadstartBoostButton", "click BuyHeadstartButton");
+        Assert.Equal("50", Menu.carrotsText.text);
+        Assert.Equal("05:00", HeadStartBoostManager.Instance.headStartBoostTimerText.text);
+
+        Play("wait 1", "click PlayButton");
+        var mountains = MountainGenerator.Instance.Mountains;
+        Assert.Equal(2, mountains.Count);
+        Assert.Equal(3, mountains[1].MountainIndex);
+        Assert.Null(mountains[1].BigCarrot);
+        Transform spring = MountainGenerator.Instance.terrainContainer.GetComponentsInChildren<Transform>().Single(t => t.name == "Spring(Clone)");
+        Assert.Equal(mountains[0].StartingPlatform.transform.position.x, spring.position.x, 3);
+
+        Camera camera = Camera.main;
+        float size = camera.orthographicSize;
+        var sizes = new List<float>();
+        Assert.True(RunUntil(() => Player.State == PlayerController.BunnyState.HEADSTARTING, 3f));
+        while (Player.State == PlayerController.BunnyState.HEADSTARTING) { sizes.Add(camera.orthographicSize); Engine.Frame(); }
+        // The camera zooms to the head start's size (4: in, with this scene's camera) and back.
+        Assert.True(sizes.Max(s => Mathf.Abs(s - size)) > 3f);
+        Play("wait 1");
+        GameObject peak = mountains[1].PeakPlatform;
+        Assert.Equal(peak.transform.position.x, Player.transform.position.x, 2);
+        Assert.Equal(size, camera.orthographicSize);
+        Assert.Equal("x 4", UIManager.Instance.inGameUI.multiplierText.text);
+        Jump(HoldTimeTo(PlatformAhead(peak, 2)));
+        Assert.Equal("4", UIManager.Instance.inGameUI.scoreText.text);
+
+        PlayerPrefs.Save();
+        Engine.Reset();
+        Start();
+        Assert.True(HeadStartBoostManager.Instance.headStartBoostTimerUIParent.activeInHierarchy);
+        Assert.Matches("^0(5:00|4:[45][0-9])$", HeadStartBoostManager.Instance.headStartBoostTimerText.text);
+        Assert.Equal(3, MountainGenerator.Instance.Mountains[1].MountainIndex);
+    }
+
+    [Fact]
+    public void MainMenuGivesTheBetaGiftTheFeedbackRewardAndGiftBoxes()
+    {
+        Play("click RewardsButton");
+        Assert.Equal("500", Menu.carrotsText.text);
+        Assert.False(Shown("RewardsButton"));
+        Assert.False(Shown("FeedbackButton"));
+
+        PlayerDataManager.Instance.RoundsPlayed = 3;
+        Reload();
+        Assert.False(Shown("FeedbackButton"));
+        PlayerDataManager.Instance.HighestPeakReached = 1;
+        Reload();
+        Assert.False(Shown("RewardsButton"));
+        Assert.False(Shown("GiftButton"));
+        Play("click FeedbackButton");
+        Assert.Equal(550, Carrots);
+        Assert.StartsWith("mailto:", Application.OpenedUrls.Single());
+        Assert.False(Shown("FeedbackButton"));
+
+        Reload();
+        Assert.False(Shown("FeedbackButton"));
+        Play("click GiftButton");
+        Assert.Equal(650, Carrots);
+        Assert.True(Player.IsTrajectoryActivated);
+        Assert.Equal("05:00", TrajectoryBoostManager.Instance.trajectoryBoostTimerText.text);
+
+        // The next boxes wait 5, 10, 30, 60 and then 180 minutes each.
+        foreach (int minutes in new[] { 5, 10, 30, 60, 180, 180 })
+        {
+            PlayerDataManager.Instance.LastTimeGiftBoxWasClaimed = DateTime.Now.AddMinutes(1 - minutes);
+            Reload();
+            Assert.False(Shown("GiftButton"), minutes + " min");
+            PlayerDataManager.Instance.LastTimeGiftBoxWasClaimed = DateTime.Now.AddMinutes(-minutes);
+            Reload();
+            Play("click GiftButton");
+            Assert.False(Shown("GiftButton"));
+        }
+        Assert.Equal(650 + 6 * 100, Carrots);
+    }
+}
