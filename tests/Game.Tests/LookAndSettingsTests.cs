@@ -116,7 +116,8 @@ public class LookAndSettingsTests : GameTest
         Assert.True(moved, "no background bunny moved on to the next mountain");
         Assert.True(squashed < startScale * 0.7f, "the bunny did not squash");
 
-        Assert.True(RunUntil(() => !cloud.isWafting, 60f), "the cloud did not reach its end");
+        // 60 units at 0.7 to 1.3 units a second.
+        Assert.True(RunUntil(() => !cloud.isWafting, 90f), "the cloud did not reach its end");
         Assert.True(cloud.transform.localPosition.x <= emitter.averageEndPosition.x);
         Assert.True(first.position.x > layer.spriteRenderers[2].transform.position.x, "the left-most sprite did not wrap");
     }
