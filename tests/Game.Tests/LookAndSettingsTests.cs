@@ -193,7 +193,7 @@ public class LookAndSettingsTests : GameTest
             SmackAndLose(landed);
             Assert.Equal("1. bob's Best: 2m", TextOf("ProfileGameOverText"));
         }
-        Assert.Equal("1. bob - 2m", GameObject.Find("LeaderboardText") == null ? ProfileManager.Instance.leaderboardText.text : TextOf("LeaderboardText"));
+        Assert.Equal("1. bob - 2m", ProfileManager.Instance.leaderboardText.text);
         Assert.Equal(new Dictionary<string, int> { ["alice"] = 0, ["bob"] = 2 }, ProfileManager.Instance.GetScores());
     }
 
