@@ -33,6 +33,10 @@ public abstract class GameTest : IDisposable
         Program.RegisterScenes();
         SceneManager.LoadScene(0);
         Assert.True(RunUntil(() => SceneManager.GetActiveScene().buildIndex == 1, 5f), "the main scene did not load");
+        // GameManager seeds Random from the clock; a fixed seed and a world built from it make
+        // every run of a test meet the same mountains.
+        UnityEngine.Random.InitState(Seed);
+        GameManager.Instance.InitializeWorld();
         Engine.Run(0.5f);
     }
 
@@ -51,6 +55,8 @@ public abstract class GameTest : IDisposable
         }
         return condition();
     }
+
+    private const int Seed = 1;
 
     protected static PlayerController Player => GameManager.Instance.player;
 
