@@ -15,8 +15,8 @@ namespace LibraMage
         /// </summary>
         public static TangentCircleResult GetCircleTangentToTwoLines(Vector2 intersection, Vector2 firstPoint, Vector2 secondPoint, float radius)
         {
-            Vector2 firstDirection = Normalize(firstPoint - intersection);
-            Vector2 secondDirection = Normalize(secondPoint - intersection);
+            Vector2 firstDirection = (firstPoint - intersection).normalized;
+            Vector2 secondDirection = (secondPoint - intersection).normalized;
 
             // With the corner angle 2a: cos 2a is the dot product, then the half-angle identities
             // give sin a and cos a without trigonometric calls.
@@ -30,7 +30,7 @@ namespace LibraMage
                 // Straight line: the circle sits on the perpendicular and touches at the intersection.
                 bisector = new Vector2(-firstDirection.y, firstDirection.x);
             }
-            bisector = Normalize(bisector);
+            bisector = bisector.normalized;
 
             float distanceToTangentPoints = radius * cosHalf / sinHalf;
             float distanceToCenter = radius / sinHalf;
@@ -40,12 +40,6 @@ namespace LibraMage
             Vector2 secondTangentPoint = intersection + secondDirection * distanceToTangentPoints;
 
             return new TangentCircleResult(new Circle(center, radius), firstTangentPoint, secondTangentPoint);
-        }
-
-        private static Vector2 Normalize(Vector2 vector)
-        {
-            float magnitude = vector.magnitude;
-            return new Vector2(vector.x / magnitude, vector.y / magnitude);
         }
 
         /// <summary>
