@@ -108,7 +108,11 @@ public class BoostTests : GameTest
         Assert.False(Shown("HeadstartBoostButton"));
         PlayerDataManager.Instance.RoundsPlayed = 2;
         Reload();
-        Play("click HeadstartBoostButton", "click BuyHeadstartButton");
+        Play("click HeadstartBoostButton");
+        // The activation time is saved in whole seconds, and the purchase lays the next mountain before
+        // the timer reads the clock: bought late in a second, it would show 04:59 at once.
+        while (DateTime.Now.Millisecond > 100) System.Threading.Thread.Sleep(1);
+        Play("click BuyHeadstartButton");
         Assert.Equal("50", Menu.carrotsText.text);
         Assert.Equal("05:00", HeadStartBoostManager.Instance.headStartBoostTimerText.text);
 

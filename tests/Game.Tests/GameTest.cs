@@ -16,6 +16,13 @@ public abstract class GameTest : IDisposable
 {
     private readonly string prefsFile = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".prefs");
 
+    static GameTest()
+    {
+        // GameManager seeds Random from the clock when its scene wakes; seeding it again before
+        // the scene's Start builds the world makes every run of a test meet the same mountains.
+        SceneManager.sceneLoaded += (scene, mode) => UnityEngine.Random.InitState(Seed);
+    }
+
     protected GameTest()
     {
         Engine.Reset();
@@ -33,10 +40,6 @@ public abstract class GameTest : IDisposable
         Program.RegisterScenes();
         SceneManager.LoadScene(0);
         Assert.True(RunUntil(() => SceneManager.GetActiveScene().buildIndex == 1, 5f), "the main scene did not load");
-        // GameManager seeds Random from the clock; a fixed seed and a world built from it make
-        // every run of a test meet the same mountains.
-        UnityEngine.Random.InitState(Seed);
-        GameManager.Instance.InitializeWorld();
         Engine.Run(0.5f);
     }
 

@@ -166,15 +166,18 @@ public class RewardsOfARoundTests : GameTest
         StartRound(0);
         Mountain mountain = MountainGenerator.Instance.CurrentMountainInPlay;
         foreach (GameObject planted in mountain.SmallCarrots) planted.SetActive(false);
+        // The initial jump lands on the lowest carrot of an arc that starts on the starting platform.
+        Assert.True(RunUntil(() => InGame.carrotsText.text == PlayerDataManager.Instance.Carrots.ToString(), 2f));
+        int start = PlayerDataManager.Instance.Carrots;
 
         // A small carrot on the next platform, where the game plants one.
         GameObject target = PlatformAhead(landedOn, 2);
         GameObject carrot = UnityEngine.Object.Instantiate(MountainGenerator.Instance.smallCarrotPrefab);
         carrot.transform.position = target.transform.position + new Vector3(0f, 0.6745f, 0f);
         Play("press", "wait " + HoldTimeTo(target).ToString(CultureInfo.InvariantCulture), "release");
-        Assert.True(RunUntil(() => PlayerDataManager.Instance.Carrots == 1, 1.5f));
-        Assert.Equal("0", InGame.carrotsText.text);
-        Assert.True(RunUntil(() => InGame.carrotsText.text == "1", 2f));
+        Assert.True(RunUntil(() => PlayerDataManager.Instance.Carrots == start + 1, 1.5f));
+        Assert.Equal(start.ToString(), InGame.carrotsText.text);
+        Assert.True(RunUntil(() => InGame.carrotsText.text == (start + 1).ToString(), 2f));
         landedOn = target;
 
         // The big carrot on the peak: 5 at once, then 5 small ones fly to the counter.
@@ -185,10 +188,10 @@ public class RewardsOfARoundTests : GameTest
             landedOn = next;
             Assert.True(RunUntil(() => Player.State == PlayerController.BunnyState.IDLE, 2f));
         }
-        Assert.Equal(6, PlayerDataManager.Instance.Carrots);
-        Assert.Equal("1", InGame.carrotsText.text);
+        Assert.Equal(start + 6, PlayerDataManager.Instance.Carrots);
+        Assert.Equal((start + 1).ToString(), InGame.carrotsText.text);
         Play("wait 3");
-        Assert.Equal("6", InGame.carrotsText.text);
+        Assert.Equal((start + 6).ToString(), InGame.carrotsText.text);
     }
 
     [Fact]
@@ -206,21 +209,27 @@ public class RewardsOfARoundTests : GameTest
                 {
                     Vector3 end = platforms[i].transform.position + new Vector3(0f, PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS, 0f);
                     Vector3 top = platforms[i].transform.position + new Vector3(0f, 0.6745f, 0f);
+                    // The carrot 2 before the landing is on this jump (left of it), not on the next one.
                     if (!mountain.SmallCarrots.Any(c => c.transform.position == top)
-                        || !mountain.SmallCarrots.Any(c => Mathf.Abs(Vector3.Distance(c.transform.position, end) - 2f) < 0.05f)) continue;
-                    arcs++;
+                        || !mountain.SmallCarrots.Any(c => c.transform.position.x < end.x && Mathf.Abs(Vector3.Distance(c.transform.position, end) - 2f) < 0.05f)) continue;
                     Vector3 from = platforms[i - 2].transform.position + new Vector3(0f, PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS, 0f);
                     Vector2 v = Player.BASE_JUMP_VELOCITY;
                     float dx = end.x - from.x;
+                    // The path y(x) through both ends at the jump's angle.
+                    float k = Mathf.Sqrt(-Player.GRAVITY.y * dx * dx / (2 * v.x * v.x * (v.y / v.x * dx - (end.y - from.y))));
+                    float PathY(float x) => from.y + v.y / v.x * x + Player.GRAVITY.y * Mathf.Pow(x / (v.x * k), 2) / 2;
+                    // Only a path with room for 6 gaps of 2 (12) keeps the arc between the platforms;
+                    // on a shorter one the game plants the last carrot before the take-off.
+                    float length = 0f;
+                    for (int s = 0; s < 100; s++)
+                        length += Vector2.Distance(new Vector2(dx * s / 100f, PathY(dx * s / 100f)), new Vector2(dx * (s + 1) / 100f, PathY(dx * (s + 1) / 100f)));
+                    if (length < 12.5f) continue;
+                    arcs++;
                     var onArc = mountain.SmallCarrots.Where(c => c.transform.position.x > from.x && c.transform.position.x < end.x - 0.5f).ToList();
                     Assert.Equal(6, onArc.Count);
                     foreach (GameObject c in onArc)
                     {
-                        // The path y(x) through both ends at the jump's angle.
-                        float x = c.transform.position.x - from.x;
-                        float k = Mathf.Sqrt(-Player.GRAVITY.y * dx * dx / (2 * v.x * v.x * (v.y / v.x * dx - (end.y - from.y))));
-                        float t = x / (v.x * k);
-                        float y = from.y + v.y * k * t + Player.GRAVITY.y * t * t / 2;
+                        float y = PathY(c.transform.position.x - from.x);
                         Assert.InRange(c.transform.position.y, y - 0.05f, y + 0.05f);
                     }
                 }

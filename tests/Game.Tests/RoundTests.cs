@@ -199,9 +199,13 @@ public class RoundTests : GameTest
         Play("wait 1");
         Assert.Equal(State.IDLE, Player.State);
 
-        GameObject next = PlatformAhead(Standing, 2);
-        Vector3 edge = Mountain.GetCornerOfPlatform(next, PlatformCorner.UpperLeft);
-        Play("press", Wait(HoldTimeToPoint(edge + new Vector3(-0.3f, PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS - Mountain.DEFAULT_PLATFORM_WIDTH / 2))), "release");
+        // Aim 0.3 short of the upper left edge of the flat two ahead, past an uphill slope. The fixed
+        // physics step flies lower than the parabola, so the bunny must come down steeply (rise at
+        // most 3/4 of the run) or it meets the cliff under the edge: hop on until such a flat is ahead.
+        Vector3 Aim() => Mountain.GetCornerOfPlatform(PlatformAhead(Standing, 2), PlatformCorner.UpperLeft) +
+            new Vector3(-0.3f, PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS - Mountain.DEFAULT_PLATFORM_WIDTH / 2) - Player.transform.position;
+        HopUntil(() => PlatformAhead(Standing, 2) != null && Mountain.GetCorrectedAngleOfSegment(PlatformAhead(Standing, 1)) > 0 && Aim().y <= 0.75f * Aim().x);
+        Play("press", Wait(HoldTimeToPoint(Player.transform.position + Aim())), "release");
         Assert.True(RunUntil(() => Player.State == State.TIPPINGOVER, 1.5f));
         Assert.Equal("corner", Player.causeOfDeath);
         Assert.True(RunUntil(() => UIManager.Instance.gameOverUI.gameObject.activeSelf, 2f));

@@ -14,8 +14,13 @@ namespace UnityEngine.SceneManagement
         public string name { get; internal set; }
     }
 
+    public enum LoadSceneMode { Single, Additive }
+
     public static class SceneManager
     {
+        /// <summary>Raised once a scene is built and awake, before any of its Start.</summary>
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+
         private static readonly Dictionary<int, KeyValuePair<string, Action>> scenes = new Dictionary<int, KeyValuePair<string, Action>>();
         private static Scene active = new Scene { buildIndex = -1, name = "" };
         private static int? pending;
@@ -64,6 +69,7 @@ namespace UnityEngine.SceneManagement
                     pending = null;
                     active = new Scene { buildIndex = index, name = scenes[index].Key };
                     Engine.ReplaceScene(scenes[index].Value);
+                    sceneLoaded?.Invoke(active, LoadSceneMode.Single);
                 }
             }
             finally { loading = false; }
