@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public float volume { get; set; } = 1f;
 
         private AudioClip _clip;
         private float _pitch = 1f;
@@ -103,12 +102,6 @@ namespace UnityEngine
             paused = false;
             baseRealTime = Time.realtimeSinceStartup;
             if (loop || basePosition < _clip.length) Speak(_clip, " (resumed)");
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            if (clip == null || !enabled || !gameObject.activeInHierarchy) return;
-            Speak(clip, " (one shot)");
         }
 
         private void Speak(AudioClip clip, string note)

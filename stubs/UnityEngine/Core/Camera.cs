@@ -11,7 +11,6 @@ namespace UnityEngine
 
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
-        public Color backgroundColor { get; set; } = Color.black;
 
         public float aspect => (float)Screen.width / Screen.height;
 

@@ -16,11 +16,9 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> keysTapped = new HashSet<KeyCode>();
 
         public static bool GetButton(string buttonName) => buttonsHeld.Contains(buttonName);
-        public static bool GetButtonDown(string buttonName) => buttonsDown.Contains(buttonName);
         public static bool GetButtonUp(string buttonName) => buttonsUp.Contains(buttonName);
         public static bool GetKey(KeyCode key) => keysHeld.Contains(key);
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
 
         /// <summary>Stand-in API: the button goes down (held from the next frame on; "down" for one frame).</summary>
         public static void PressButton(string buttonName)

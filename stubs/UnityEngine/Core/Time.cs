@@ -16,7 +16,6 @@ namespace UnityEngine
 
         public static float time => (float)(inFixedStep ? fixedTimeExact : timeExact);
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta;
-        public static float unscaledTime => (float)unscaledExact;
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup => (float)unscaledExact;
         public static int frameCount { get; private set; }

@@ -70,12 +70,6 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotationValue.eulerAngles; }
-            set { localRotationValue = Quaternion.Euler(value); }
-        }
-
         public Vector3 lossyScale => parentRef == null ? localScaleValue : Vector3.Scale(parentRef.lossyScale, localScaleValue);
 
         public Vector3 right => rotation * Vector3.right;
@@ -150,8 +144,6 @@ namespace UnityEngine
             Engine.OnParentChanged(go);
             Engine.OnActivityChanged(go, wasActive);
         }
-
-        public int childCount => children.Count;
 
         public Transform GetChild(int index)
         {

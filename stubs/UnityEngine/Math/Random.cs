@@ -46,14 +46,5 @@ namespace UnityEngine
             return (int)(minInclusive - (long)(Next() % (uint)((long)minInclusive - maxExclusive)));
         }
 
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float angle = value * Mathf.PI * 2f;
-                float radius = Mathf.Sqrt(value);
-                return new Vector2(Mathf.Cos(angle) * radius, Mathf.Sin(angle) * radius);
-            }
-        }
     }
 }

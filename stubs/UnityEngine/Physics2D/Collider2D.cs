@@ -30,8 +30,6 @@ namespace UnityEngine
             }
         }
 
-        public bool OverlapPoint(Vector2 point) => GetWorldShape().Contains(point);
-
         /// <summary>World shape from the transform's point at offset, world rotation and lossy scale.</summary>
         internal Shape2D GetWorldShape()
         {

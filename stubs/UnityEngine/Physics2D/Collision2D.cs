@@ -16,10 +16,6 @@ namespace UnityEngine
         public GameObject gameObject => m_Collider.gameObject;
         public Transform transform => m_Collider.transform;
         public ContactPoint2D[] contacts => m_Contacts;
-        public int contactCount => m_Contacts.Length;
-        /// <summary>Velocity of the other body relative to the receiver's body.</summary>
-        public Vector2 relativeVelocity => m_RelativeVelocity;
 
-        public ContactPoint2D GetContact(int index) => m_Contacts[index];
     }
 }

@@ -28,8 +28,6 @@ namespace UnityEngine
         /// <summary>Stand-in only: names a user layer, as the project's tag manager settings do.</summary>
         public static void DefineLayer(int layer, string layerName) { names[layer] = layerName; }
 
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
-
         public static int NameToLayer(string layerName)
         {
             for (int i = 0; i < 32; i++) if (names[i] == layerName) return i;

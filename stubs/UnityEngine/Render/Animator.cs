@@ -46,10 +46,6 @@ namespace UnityEngine
         }
 
         // Stand-in only: whether a trigger is still set (not consumed, not reset).
-        public bool IsTriggerSet(string name)
-        {
-            return setTriggers.Contains(name);
-        }
 
         public void SetFloat(string name, float value)
         {

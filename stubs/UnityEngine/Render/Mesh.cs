@@ -9,8 +9,6 @@ namespace UnityEngine
         private Vector3[] _vertices = new Vector3[0];
         private int[] _triangles = new int[0];
         private Color[] _colors = new Color[0];
-        private Vector2[] _uv = new Vector2[0];
-        private Vector3[] _normals = new Vector3[0];
 
         public Mesh()
         {
@@ -24,8 +22,6 @@ namespace UnityEngine
             copy._vertices = (Vector3[])source._vertices.Clone();
             copy._triangles = (int[])source._triangles.Clone();
             copy._colors = (Color[])source._colors.Clone();
-            copy._uv = (Vector2[])source._uv.Clone();
-            copy._normals = (Vector3[])source._normals.Clone();
             return copy;
         }
 
@@ -37,8 +33,6 @@ namespace UnityEngine
         public Vector3[] vertices { get { return CopyOf(_vertices); } set { _vertices = CopyOf(value); } }
         public int[] triangles { get { return CopyOf(_triangles); } set { _triangles = CopyOf(value); } }
         public Color[] colors { get { return CopyOf(_colors); } set { _colors = CopyOf(value); } }
-        public Vector2[] uv { get { return CopyOf(_uv); } set { _uv = CopyOf(value); } }
-        public Vector3[] normals { get { return CopyOf(_normals); } set { _normals = CopyOf(value); } }
 
         public int vertexCount { get { return _vertices.Length; } }
 

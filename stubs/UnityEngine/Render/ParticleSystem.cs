@@ -31,7 +31,6 @@ namespace UnityEngine
         public bool isPlaying { get { Advance(); return playing; } }
         // One burst is emitted per Play, so the system counts as emitting for as long as it plays.
         public bool isEmitting { get { return isPlaying; } }
-        public int particleCount { get { Advance(); return particles.Count; } }
 
         public void Play()
         {

@@ -13,18 +13,10 @@ namespace UnityEngine
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
 
         private List<Vector3> points = new List<Vector3>();
         private List<float> pointTimes = new List<float>();
         private bool hooked;
-
-        public int positionCount { get { return points.Count; } }
-
-        public Vector3 GetPosition(int index)
-        {
-            return points[index];
-        }
 
         public void Clear()
         {
