@@ -282,14 +282,9 @@ public static partial class MainScene
         player.rightParticleSystem.transform.localPosition = new Vector3(0.75f, -0.82f, 0f);
         // A charge is the hold time + 0.1 s clamped to [min, max] and scales the (20, 60) x 1.2
         // jump. 1.0 s reaches the steepest step with room to spare (it needs about 0.9 at camera
-        // size 11), and the first tutorial jump needs 0.75-0.8; 0.2 s is a short hop. The other
-        // four parameters are not read by the scripts; they hold plausible values.
+        // size 11), and the first tutorial jump needs 0.75-0.8; 0.2 s is a short hop.
         player.minSquashTime = 0.2f;
         player.maxSquashTime = 1f;
-        player.minimumVelocity = 0.1f;
-        player.minimumAngularVelocity = 1f;
-        player.maxStandingTime = 1f;
-        player.maxTumblingTime = 3f;
 
         // One skin per bunny of the table, in id order; BunniesManager enables the selected one.
         BunniesManager bunniesManager = SceneKit.Obj("BunniesManager").AddComponent<BunniesManager>();
