@@ -139,9 +139,7 @@ public class BoostTests : GameTest
         Jump(HoldTimeTo(PlatformAhead(peak, 2)));
         Assert.Equal("4", UIManager.Instance.inGameUI.scoreText.text);
 
-        PlayerPrefs.Save();
-        Engine.Reset();
-        Start();
+        Relaunch();
         Assert.True(HeadStartBoostManager.Instance.headStartBoostTimerUIParent.activeInHierarchy);
         Assert.Matches("^0(5:00|4:[45][0-9])$", HeadStartBoostManager.Instance.headStartBoostTimerText.text);
         Assert.Equal(3, MountainGenerator.Instance.Mountains[1].MountainIndex);

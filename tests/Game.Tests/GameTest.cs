@@ -49,6 +49,16 @@ public abstract class GameTest : IDisposable
         ConsolePlayer.Run(new StringReader(string.Join("\n", commands)));
     }
 
+    /// <summary>Quits and launches the game again on the same player data.</summary>
+    protected static void Relaunch()
+    {
+        // Engine.Reset clears what the scripts threw, so it is checked here first.
+        Assert.Empty(Engine.Exceptions);
+        PlayerPrefs.Save();
+        Engine.Reset();
+        Start();
+    }
+
     protected static bool RunUntil(Func<bool> condition, float maxSeconds)
     {
         for (float t = 0; t < maxSeconds; t += 1f / 60f)
@@ -70,10 +80,15 @@ public abstract class GameTest : IDisposable
     /// </summary>
     protected static float HoldTimeTo(GameObject platform)
     {
+        return HoldTimeToPoint(platform.transform.position + new Vector3(0f, PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS, 0f));
+    }
+
+    /// <summary>Seconds to hold so that the bunny's centre passes through the point.</summary>
+    protected static float HoldTimeToPoint(Vector3 to)
+    {
         Vector3 from = Player.transform.position;
-        Vector3 to = platform.transform.position;
         float dx = to.x - from.x;
-        float dy = to.y + PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS - from.y;
+        float dy = to.y - from.y;
         Vector2 v = Player.BASE_JUMP_VELOCITY;
         float k = Mathf.Sqrt(-Player.GRAVITY.y * dx * dx / (2 * v.x * v.x * (v.y / v.x * dx - dy)));
         return k / PlayerController.JUMP_CHARGE_SCALE - 0.1f;

@@ -25,16 +25,6 @@ public class LookAndSettingsTests : GameTest
         return heard.ToString();
     }
 
-    /// <summary>Quits and launches the game again on the same player data.</summary>
-    private static void Relaunch()
-    {
-        string prefs = PlayerPrefs.FilePath;
-        PlayerPrefs.Save();
-        Engine.Reset();
-        PlayerPrefs.FilePath = prefs;
-        Start();
-    }
-
     private static GameObject StartRound()
     {
         PlayerDataManager.Instance.TutorialCompleted = true;

@@ -43,16 +43,6 @@ public class RoundTests : GameTest
         Assert.True(done());
     }
 
-    /// <summary>Seconds to hold so that the bunny's centre passes through the point (the maths of HoldTimeTo).</summary>
-    private static float HoldTimeToPoint(Vector3 to)
-    {
-        Vector3 from = Player.transform.position;
-        float dx = to.x - from.x, dy = to.y - from.y;
-        Vector2 v = Player.BASE_JUMP_VELOCITY;
-        float k = Mathf.Sqrt(-Player.GRAVITY.y * dx * dx / (2 * v.x * v.x * (v.y / v.x * dx - dy)));
-        return k / PlayerController.JUMP_CHARGE_SCALE - 0.1f;
-    }
-
     private static IEnumerable<Transform> PlantsOn(GameObject platform)
     {
         Mountain m = Generator.CurrentMountainInPlay;
@@ -166,9 +156,7 @@ public class RoundTests : GameTest
 
         int best = Player.Score;
         Assert.Equal(best, PlayerDataManager.Instance.Highscore);
-        Assert.Empty(Engine.Exceptions);
-        Engine.Reset(); // the same prefs file: a new run of the game
-        Start();
+        Relaunch();
         Assert.Equal(best, PlayerDataManager.Instance.Highscore);
     }
 

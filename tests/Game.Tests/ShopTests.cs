@@ -23,15 +23,6 @@ public class ShopTests : GameTest
         return () => Analytics.recordedEvents.Skip(count).Select(e => e.name).ToArray();
     }
 
-    /// <summary>Quits and launches the game again on the same player data.</summary>
-    static void Restart()
-    {
-        Assert.Empty(Engine.Exceptions);
-        Play("quit");
-        Engine.Reset();
-        Start();
-    }
-
     [Fact]
     public void ShopShowsEachStateSellsForCarrotsAndKeepsTheChoice()
     {
@@ -66,7 +57,7 @@ public class ShopTests : GameTest
         Assert.Equal(Id.FATBUNNY, Selected);
         Play("click ManiacBunnyButton", "wait 1");
         Assert.False(Shown(Shop.shopPopups));
-        Restart();
+        Relaunch();
         Assert.Equal(Id.MANIACBUNNY, Selected);
         Assert.True(BunniesManager.Instance.SelectedBunny.gameObject.activeSelf);
     }
@@ -129,7 +120,7 @@ public class ShopTests : GameTest
         Assert.NotEmpty(jumpSounds);
         Assert.All(jumpSounds, l => Assert.StartsWith("[sound] Maniac Bunny Jump", l));
 
-        Restart();
+        Relaunch();
         Assert.Equal(Id.MANIACBUNNY, Selected);
     }
 
