@@ -287,6 +287,7 @@ public class GameManager : MonoBehaviour
         HeadStartBoostManager.Instance.OnHeadStartBoostPurchased();
         PlayerDataManager.Instance.Carrots -= numCarrots;
         AnalyticsManager.Instance.CarrotsSpent(numCarrots, "headstart");
+        AnalyticsManager.Instance.BoostPurchased("headstart");
 
         UIManager.mainMenuUI.UpdateCarrotsText(true);
 
@@ -302,6 +303,7 @@ public class GameManager : MonoBehaviour
         TrajectoryBoostManager.Instance.OnTrajectoryBoostPurchased();
         PlayerDataManager.Instance.Carrots -= numCarrots;
         AnalyticsManager.Instance.CarrotsSpent(numCarrots, "trajectory");
+        AnalyticsManager.Instance.BoostPurchased("trajectory");
 
         UIManager.mainMenuUI.UpdateCarrotsText(true);
 
