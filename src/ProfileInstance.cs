@@ -17,6 +17,7 @@ public class ProfileInstance : MonoBehaviour
     void Awake()
     {
         Instance = this;
+        DontDestroyOnLoad(this);
     }
 
      public void SetProfile()
