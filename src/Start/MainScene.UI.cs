@@ -90,11 +90,11 @@ public static partial class MainScene
         mainMenu.trajectoryPopup = SceneKit.Ui("TrajectoryPopup", mainMenu.mainMenuPopups, false);
         SceneKit.Text("TrajectoryPopupText", mainMenu.trajectoryPopup, "Trajectory boost: see your jumps' path for 5 minutes. 200 carrots");
         SceneKit.Button("BuyTrajectoryButton", mainMenu.trajectoryPopup, () => mainMenu.OnBuyBoostClick(mainMenu.trajectoryPopup.gameObject));
-        mainMenu.trajectoryDisabledButton = SceneKit.Image("TrajectoryDisabledButton", mainMenu.trajectoryPopup, false).gameObject;
+        mainMenu.trajectoryDisabledButton = SceneKit.Cover("BuyTrajectoryButton", mainMenu.trajectoryPopup);
         mainMenu.headstartPopup = SceneKit.Ui("HeadstartPopup", mainMenu.mainMenuPopups, false);
         SceneKit.Text("HeadstartPopupText", mainMenu.headstartPopup, "Head start boost: spring to the next peak for 5 minutes. 200 carrots");
         SceneKit.Button("BuyHeadstartButton", mainMenu.headstartPopup, () => mainMenu.OnBuyBoostClick(mainMenu.headstartPopup.gameObject));
-        mainMenu.headstartDisabledButton = SceneKit.Image("HeadstartDisabledButton", mainMenu.headstartPopup, false).gameObject;
+        mainMenu.headstartDisabledButton = SceneKit.Cover("BuyHeadstartButton", mainMenu.headstartPopup);
         mainMenu.getCarrotsPopup = SceneKit.Ui("MenuGetCarrotsPopup", mainMenu.mainMenuPopups, false);
         SceneKit.Text("MenuGetCarrotsText", mainMenu.getCarrotsPopup, "Get more carrots in the shop");
         Button menuGetCarrots = SceneKit.Button("MenuGetCarrotsButton", mainMenu.getCarrotsPopup, openShop);
@@ -124,7 +124,7 @@ public static partial class MainScene
         inGame.continueTimer = SceneKit.Text("ContinueTimerText", inGame.continuePopup);
         SceneKit.Button("BuyContinueButton", inGame.continuePopup, inGame.OnBuyContinueClick);
         inGame.videoAdButton = SceneKit.Button("WatchVideoButton", inGame.continuePopup, inGame.OnWatchVideoClick).GetComponent<Image>();
-        inGame.videoAdDisabledButton = SceneKit.Image("VideoAdDisabledButton", inGame.continuePopup, false).gameObject;
+        inGame.videoAdDisabledButton = SceneKit.Cover("WatchVideoButton", inGame.continuePopup);
         SceneKit.Button("CancelContinueButton", inGame.continuePopup, inGame.OnCancelContinue);
 
         // The boost timers sit on the canvas itself, over every screen; the managers show them.
@@ -235,7 +235,7 @@ public static partial class MainScene
         // Panel 1: carrots for a video, and the carrots pack through the store.
         SceneKit.Text("CarrotsOfferText", shop.shopPanels[1], "Watch a video: 100 carrots. Carrots pack: 1000 carrots");
         SceneKit.Button("WatchVideoForCarrotsButton", shop.shopPanels[1], shop.OnWatchVideoAdClick);
-        shop.videoAdDisabledButton = SceneKit.Image("ShopVideoAdDisabledButton", shop.shopPanels[1], false).gameObject;
+        shop.videoAdDisabledButton = SceneKit.Cover("WatchVideoForCarrotsButton", shop.shopPanels[1]);
         SceneKit.Button("CarrotsPackButton", shop.shopPanels[1], shop.ShowIAPWarningPopup);
 
         shop.shopPopups = SceneKit.Ui("ShopPopups", shopRoot, false);

@@ -68,6 +68,17 @@ public static class SceneKit
         return image;
     }
 
+    /// <summary>
+    /// A disabled button: a greyed copy of the button of that name, built after it so that it is
+    /// drawn over it and takes its touches while shown. Hidden at first.
+    /// </summary>
+    public static GameObject Cover(string buttonName, Transform parent)
+    {
+        Image cover = Image(buttonName, parent, false);
+        cover.color = new Color(0.5f, 0.5f, 0.5f);
+        return cover.gameObject;
+    }
+
     /// <summary>A button whose onClick calls what the screen's button calls.</summary>
     public static Button Button(string name, Transform parent, UnityAction onClick, bool active = true)
     {

@@ -1,8 +1,8 @@
 // Stand-in for the device's screen and touch (the Unity player): reads commands, one a line, until
 // `quit` or the end of input. press / release (Fire1; one frame runs), wait SECONDS (frames run),
-// key KEYCODE (down for one frame, which runs), click BUTTON (the active button of that name is clicked
-// in the next frame, which runs), type FIELD TEXT (sets an active input field's text, then a frame
-// runs), show (prints every active UI Text as `name: text`). PlayerPrefs are saved on quit.
+// key KEYCODE (down for one frame, which runs), click BUTTON (the topmost active object of that name,
+// as a touch meets it, is clicked in the next frame, which runs, if it is a button), type FIELD TEXT
+// (sets an active input field's text, then a frame runs), show (prints every active UI Text as `name: text`). PlayerPrefs are saved on quit.
 using System;
 using System.Globalization;
 using System.IO;
@@ -86,16 +86,15 @@ namespace UnityEngine
             }
         }
 
-        // The enabled component of that type on an active scene object with that name.
+        // The enabled component of that type on the topmost (last built) active scene object with
+        // that name: an object drawn over another of the same name takes its touches.
         private static T FindActive<T>(string name) where T : Behaviour
         {
+            GameObject topmost = null;
             foreach (GameObject go in Engine.SceneObjects)
-            {
-                if (go.name != name || !go.activeInHierarchy) continue;
-                T component = go.GetComponent<T>();
-                if (component != null && component.isActiveAndEnabled) return component;
-            }
-            return null;
+                if (go.name == name && go.activeInHierarchy) topmost = go;
+            T component = topmost == null ? null : topmost.GetComponent<T>();
+            return component != null && component.isActiveAndEnabled ? component : null;
         }
     }
 }
