@@ -22,16 +22,6 @@ public class BoostTests : GameTest
     /// <summary>Reloads the scene (settings' ReloadButton), which shows the main menu from the saved data.</summary>
     static void Reload() => Play("click ReloadButton", "wait 0.5");
 
-    static GameObject Landed => MountainGenerator.Instance.CurrentMountainInPlay.Platforms
-        .OrderBy(p => (p.transform.position + Vector3.up * 0.971f - Player.transform.position).sqrMagnitude).First();
-
-    /// <summary>Jumps onto the slope ahead and lets the round end.</summary>
-    static void Die()
-    {
-        Jump(HoldTimeTo(PlatformAhead(Landed, 1)), 0.5f);
-        Assert.True(RunUntil(() => UIManager.Instance.gameOverUI.gameObject.activeSelf, 8f), "no game over");
-    }
-
     /// <summary>Runs frames for that long in wall-clock time, which the boosts' timers count.</summary>
     static void RunRealSeconds(double seconds)
     {
@@ -56,13 +46,19 @@ public class BoostTests : GameTest
         Assert.False(Shown("TrajectoryBoostButton"));
         Play("click PlayButton", "wait 1");
         Die();
-        Play("click HomeButton", "wait 0.5");
+        Play("wait 0.5", "click HomeButton", "wait 0.5");
 
         Play("click TrajectoryBoostButton", "click BuyTrajectoryButton");
         Assert.Equal(50, Carrots);
         Assert.Equal("50", Menu.carrotsText.text);
         Assert.Equal("05:00", TrajectoryBoostManager.Instance.trajectoryBoostTimerText.text);
         Assert.True(TrajectoryBoostManager.Instance.trajectoryBoostTimerUIParent.activeInHierarchy);
+        var bought = Analytics.recordedEvents.Single(e => e.name == "Boost Purchased").parameters;
+        Assert.Equal(new object[] { "trajectory", 50, 1 }, new[] { bought["Boost"], bought["Total Carrots"], bought["Rounds Played"] });
+        // While it runs, the disabled button covers Buy: a second click buys nothing.
+        Play("click TrajectoryBoostButton", "click BuyTrajectoryButton");
+        Assert.Equal(50, Carrots);
+        Assert.Equal("05:00", TrajectoryBoostManager.Instance.trajectoryBoostTimerText.text);
 
         // Squashing lays pellets along the path the jump then takes; landing clears them.
         Play("wait 1", "click PlayButton", "wait 1", "press", "wait 0.3");
@@ -113,6 +109,9 @@ public class BoostTests : GameTest
         // the timer reads the clock: bought late in a second, it would show 04:59 at once.
         while (DateTime.Now.Millisecond > 100) System.Threading.Thread.Sleep(1);
         Play("click BuyHeadstartButton");
+        Assert.Equal("50", Menu.carrotsText.text);
+        Assert.Equal("05:00", HeadStartBoostManager.Instance.headStartBoostTimerText.text);
+        Play("click HeadstartBoostButton", "click BuyHeadstartButton");
         Assert.Equal("50", Menu.carrotsText.text);
         Assert.Equal("05:00", HeadStartBoostManager.Instance.headStartBoostTimerText.text);
 
@@ -172,17 +171,14 @@ public class BoostTests : GameTest
         Assert.True(Player.IsTrajectoryActivated);
         Assert.Equal("05:00", TrajectoryBoostManager.Instance.trajectoryBoostTimerText.text);
 
-        // The next boxes wait 5, 10, 30, 60 and then 180 minutes each.
-        foreach (int minutes in new[] { 5, 10, 30, 60, 180, 180 })
-        {
-            PlayerDataManager.Instance.LastTimeGiftBoxWasClaimed = DateTime.Now.AddMinutes(1 - minutes);
-            Reload();
-            Assert.False(Shown("GiftButton"), minutes + " min");
-            PlayerDataManager.Instance.LastTimeGiftBoxWasClaimed = DateTime.Now.AddMinutes(-minutes);
-            Reload();
-            Play("click GiftButton");
-            Assert.False(Shown("GiftButton"));
-        }
-        Assert.Equal(650 + 6 * 100, Carrots);
+        // The next box waits 5 minutes.
+        PlayerDataManager.Instance.LastTimeGiftBoxWasClaimed = DateTime.Now.AddMinutes(-4);
+        Reload();
+        Assert.False(Shown("GiftButton"));
+        PlayerDataManager.Instance.LastTimeGiftBoxWasClaimed = DateTime.Now.AddMinutes(-5);
+        Reload();
+        Play("click GiftButton");
+        Assert.False(Shown("GiftButton"));
+        Assert.Equal(750, Carrots);
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -99,6 +100,49 @@ public abstract class GameTest : IDisposable
     {
         Play("press", "wait " + holdSeconds.ToString(CultureInfo.InvariantCulture), "release",
             "wait " + thenWait.ToString(CultureInfo.InvariantCulture));
+    }
+
+    /// <summary>A round of a returning player (tutorial done), once control is given.</summary>
+    protected static void StartRound(string button = "PlayButton")
+    {
+        PlayerDataManager.Instance.TutorialCompleted = true;
+        Play("click " + button, "wait 1");
+    }
+
+    protected static bool Spans(GameObject platform, float x, float margin) =>
+        Mathf.Abs(platform.transform.position.x - x) <= Mountain.GetLengthOfPlatform(platform) / 2 + margin;
+
+    /// <summary>The flat platform the bunny stands on.</summary>
+    protected static GameObject Standing => MountainGenerator.Instance.Mountains.SelectMany(m => m.Platforms).First(p =>
+        p.activeInHierarchy && p.CompareTag("FlatTerrain") && Spans(p, Player.transform.position.x, 0.8f) &&
+        Mathf.Abs(p.transform.position.y + PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS - Player.transform.position.y) < 0.05f);
+
+    /// <summary>Hops onto the next flat platform and returns it.</summary>
+    protected static GameObject Hop()
+    {
+        GameObject target = PlatformAhead(Standing, 2);
+        Jump(HoldTimeTo(target));
+        Assert.Equal(PlayerController.BunnyState.IDLE, Player.State);
+        return target;
+    }
+
+    /// <summary>Jumps into the slope ahead and waits for the continue popup or the game over screen.</summary>
+    protected static void Die()
+    {
+        Jump(HoldTimeTo(PlatformAhead(Standing, 1)), 0.2f);
+        Assert.True(RunUntil(() => UIManager.Instance.inGameUI.continuePopup.gameObject.activeInHierarchy
+            || UIManager.Instance.gameOverUI.gameObject.activeSelf, 8f), "the bunny did not die");
+    }
+
+    /// <summary>What the game prints (sounds, logs) while the action runs.</summary>
+    protected static string Heard(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter heard = new StringWriter();
+        Console.SetOut(heard);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return heard.ToString();
     }
 
     /// <summary>The flat platform the given number of platforms ahead of the one landed on.</summary>

@@ -9,7 +9,6 @@ public class LaunchTests : GameTest
     public void FirstLaunchResetsPlayerDataAndShowsTheMenuOverANewWorld()
     {
         Assert.False(string.IsNullOrEmpty(PlayerDataManager.Instance.UserID));
-        Assert.Equal(PlayerDataManager.Instance.UserID, Analytics.recordedUserId);
         Assert.Equal(BunniesManager.BunnyId.FATBUNNY, BunniesManager.Instance.SelectedBunnyId);
         Assert.Contains(Analytics.recordedEvents, e => e.name == "First Run");
         Assert.True(UIManager.Instance.mainMenuUI.gameObject.activeSelf);

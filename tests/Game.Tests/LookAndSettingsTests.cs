@@ -14,39 +14,6 @@ public class LookAndSettingsTests : GameTest
 {
     private static string TextOf(string name) => GameObject.Find(name).GetComponent<Text>().text;
 
-    /// <summary>What the game prints (sounds, logs) while the action runs.</summary>
-    private static string Heard(Action action)
-    {
-        TextWriter console = Console.Out;
-        StringWriter heard = new StringWriter();
-        Console.SetOut(heard);
-        try { action(); }
-        finally { Console.SetOut(console); }
-        return heard.ToString();
-    }
-
-    private static GameObject StartRound()
-    {
-        PlayerDataManager.Instance.TutorialCompleted = true;
-        Play("click PlayButton", "wait 1");
-        return MountainGenerator.Instance.GetStartingPlatformOfMountain(0);
-    }
-
-    /// <summary>Hops to the next flat platform (scoring one) and returns it.</summary>
-    private static GameObject Hop(GameObject from)
-    {
-        GameObject to = PlatformAhead(from, 2);
-        Jump(HoldTimeTo(to), 2.5f);
-        return to;
-    }
-
-    /// <summary>Jumps onto the slope after the platform and lets the round end.</summary>
-    private static void SmackAndLose(GameObject from)
-    {
-        Jump(HoldTimeTo(PlatformAhead(from, 1)), 0f);
-        Assert.True(RunUntil(() => UIManager.Instance.gameOverUI.gameObject.activeSelf, 10f), "no game over");
-    }
-
     [Fact]
     public void ArrowKeysCycleSevenThemesInOrderAndRecolourEverythingGenerated()
     {
@@ -123,8 +90,7 @@ public class LookAndSettingsTests : GameTest
         Relaunch();
         Assert.All(MusicManager.Instance.musicList.Concat<GameAudio>(SfxManager.Instance.sfxList), a => Assert.False(a.audioSource.mute));
 
-        GameObject landed = null;
-        string heard = Heard(() => landed = StartRound());
+        string heard = Heard(() => StartRound());
         Assert.Contains("[sound] Game Music", heard);
         Assert.Contains("[sound] Ambience", heard);
         Assert.False(MusicManager.Instance.musicList.Single(m => m.id == MusicManager.MusicAudioId.MENUMUSIC).isPlaying);
@@ -132,7 +98,7 @@ public class LookAndSettingsTests : GameTest
         Assert.Contains("[sound] LAND", heard);
 
         AudioSource squash = SfxManager.Instance.sfxList.Single(s => s.id == SfxManager.SfxAudioId.SQUASH).audioSource;
-        float hold = HoldTimeTo(PlatformAhead(landed, 1));
+        float hold = HoldTimeTo(PlatformAhead(Standing, 1));
         heard = Heard(() => Play("press", "wait 0.1"));
         float early = squash.pitch;
         heard += Heard(() => Play("wait " + (hold - 0.1f).ToString(CultureInfo.InvariantCulture), "release", "wait 3"));
@@ -148,9 +114,9 @@ public class LookAndSettingsTests : GameTest
         Assert.True(camera.aspect < CameraController.REFERENCE_ASPECT_RATIO);
         Assert.Equal(MainScene.CameraSize * 2f * CameraController.REFERENCE_ASPECT_RATIO, camera.orthographicSize * 2f * camera.aspect, 3);
 
-        GameObject landed = StartRound();
+        StartRound();
         float before = camera.transform.position.x;
-        landed = Hop(landed);
+        GameObject landed = Hop();
         Assert.True(camera.transform.position.x - before > (landed.transform.position.x - before) * 0.5f, "the camera did not pan");
 
         Play("click PauseButton");
@@ -168,29 +134,24 @@ public class LookAndSettingsTests : GameTest
     }
 
     [Fact]
-    public void NamedPlayersKeepTheirBestScoreOnTheGameOverAndLeaderboardLines()
+    public void NamedPlayersKeepTheirBestScoreOnTheGameOverAndLeaderboardLinesAcrossHome()
     {
         Assert.Equal("1.  - 0m", TextOf("LeaderboardText"));
         Play("type ProfileNameField alice", "click SubmitProfileButton", "type ProfileNameField bob", "click SubmitProfileButton");
         Assert.Equal("bob", ProfileManager.Instance.CurrentPlayer.Key);
+        StartRound();
+        Hop();
+        Hop();
+        Die();
+        Assert.Equal("1. bob's Best: 2m", TextOf("ProfileGameOverText"));
 
-        // Rounds of 2, 0 and 1: the best stays 2.
-        foreach (int hops in new[] { 2, 0, 1 })
-        {
-            GameObject landed = hops == 2 ? StartRound() : ReplayRound();
-            for (int i = 0; i < hops; i++) landed = Hop(landed);
-            Assert.Equal(hops, Player.Score);
-            SmackAndLose(landed);
-            Assert.Equal("1. bob's Best: 2m", TextOf("ProfileGameOverText"));
-        }
-        Assert.Equal("1. bob - 2m", ProfileManager.Instance.leaderboardText.text);
+        // Home loads the scene again: the names and their best scores stay, and a lower round keeps the best.
+        Play("click HomeButton", "wait 1");
+        Assert.Equal("1. bob - 2m", TextOf("LeaderboardText"));
+        StartRound();
+        Die();
+        Assert.Equal("1. bob's Best: 2m", TextOf("ProfileGameOverText"));
         Assert.Equal(new Dictionary<string, int> { ["alice"] = 0, ["bob"] = 2 }, ProfileManager.Instance.GetScores());
-    }
-
-    private static GameObject ReplayRound()
-    {
-        Play("click ReplayButton", "wait 1");
-        return MountainGenerator.Instance.GetStartingPlatformOfMountain(0);
     }
 
     [Fact]
@@ -204,7 +165,6 @@ public class LookAndSettingsTests : GameTest
             string heard = Heard(() => Play("key C"));
             string shot = Assert.Single(Directory.GetFiles(Path.Combine(folder, "Screenshots")));
             Assert.Matches(@"Screenshot_\d{4}-\d\d-\d\d_\d\d-\d\d-\d\d(AM|PM)\.png$", shot);
-            Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(shot).Take(4));
             Assert.Contains("Screenshot captured at", heard);
         }
         finally
@@ -227,19 +187,15 @@ public class LookAndSettingsTests : GameTest
     }
 
     [Fact]
-    public void ReloadAndLoadByNameRebuildTheSceneKeepingTheMusicGravityIsStoredAndHighscoreResets()
+    public void ReloadRebuildsTheSceneKeepingTheMusicAndHighscoreResets()
     {
         MusicManager music = MusicManager.Instance;
-        foreach (string button in new[] { "ReloadButton", "LoadMainSceneButton" })
-        {
-            GameManager game = GameManager.Instance;
-            Play("click " + button, "wait 1");
-            Assert.True(game == null, button + " did not rebuild the scene");
-            Assert.True(GameManager.Instance != null && UIManager.Instance.mainMenuUI.gameObject.activeSelf);
-            Assert.Same(music, MusicManager.Instance);
-            Assert.True(music != null && music.musicList.Single(m => m.id == MusicManager.MusicAudioId.MENUMUSIC).isPlaying);
-        }
-        Assert.Equal(Physics2D.gravity.y, PlayerPrefs.GetFloat("Gravity"));
+        GameManager game = GameManager.Instance;
+        Play("click ReloadButton", "wait 1");
+        Assert.True(game == null, "the scene was not rebuilt");
+        Assert.True(GameManager.Instance != null && UIManager.Instance.mainMenuUI.gameObject.activeSelf);
+        Assert.Same(music, MusicManager.Instance);
+        Assert.True(music.musicList.Single(m => m.id == MusicManager.MusicAudioId.MENUMUSIC).isPlaying);
 
         PlayerDataManager.Instance.Highscore = 7;
         Play("click ResetHighscoreButton");

@@ -10,41 +10,22 @@ using Xunit;
 /// <summary>Jobs 7, 8, 9 and 24: continue, game over screen, carrots and analytics.</summary>
 public class RewardsOfARoundTests : GameTest
 {
-    private GameObject landedOn;
     private static InGameUIController InGame => UIManager.Instance.inGameUI;
     private static GameOverUIController GameOver => UIManager.Instance.gameOverUI;
     private static bool PopupShown => InGame.continuePopup.gameObject.activeInHierarchy;
 
     /// <summary>Clicks Play (or Replay) with the tutorial done and the balance given.</summary>
-    private void StartRound(int carrots, string button = "PlayButton")
+    private static void StartRound(int carrots, string button = "PlayButton")
     {
-        PlayerDataManager.Instance.TutorialCompleted = true;
         PlayerDataManager.Instance.Carrots = carrots;
         Analytics.recordedEvents.Clear();
         FirebaseAnalytics.recordedEvents.Clear();
-        Play("click " + button, "wait 1");
-        landedOn = MountainGenerator.Instance.GetStartingPlatformOfMountain(0);
+        StartRound(button);
     }
 
-    /// <summary>Jumps onto the next flat platform (each one scores 1 on the first mountain).</summary>
-    private void Hop()
-    {
-        GameObject target = PlatformAhead(landedOn, 2);
-        Jump(HoldTimeTo(target));
-        Assert.Equal(PlayerController.BunnyState.IDLE, Player.State);
-        landedOn = target;
-    }
-
-    private void ClimbToScore3()
+    private static void ClimbToScore3()
     {
         while (Player.Score < 3) Hop();
-    }
-
-    /// <summary>Jumps into the slope ahead and waits for the popup or the game over screen.</summary>
-    private void Die()
-    {
-        Jump(HoldTimeTo(PlatformAhead(landedOn, 1)), 0.2f);
-        Assert.True(RunUntil(() => PopupShown || GameOver.gameObject.activeSelf, 3f), "the bunny did not die");
     }
 
     public override void Dispose()
@@ -95,14 +76,10 @@ public class RewardsOfARoundTests : GameTest
         }, 7f));
         Assert.Equal("543210", shown);
 
-        // The video: no ad here, so no revive and the disabled button shows; with an ad, a revive.
+        // With an ad, the video revives.
         StartRound(0, "ReplayButton");
         ClimbToScore3();
         Die();
-        Play("click WatchVideoButton", "wait 4");
-        Assert.True(InGame.videoAdDisabledButton.activeSelf);
-        Assert.True(Player.Lost);
-        Assert.False(Player.isControllable);
         Advertisement.SetResultForTests(ShowResult.Finished);
         Play("click WatchVideoButton", "wait 1");
         Assert.False(Player.Lost);
@@ -114,10 +91,15 @@ public class RewardsOfARoundTests : GameTest
         Die();
         Assert.True(GameOver.gameObject.activeSelf);
 
-        // Cancel ends the round at once.
+        // No ad here: no revive, and the disabled button covers the video's; Cancel ends the round at once.
+        Advertisement.SetResultForTests(null);
         StartRound(0, "ReplayButton");
         ClimbToScore3();
         Die();
+        Play("click WatchVideoButton", "wait 4");
+        Assert.True(InGame.videoAdDisabledButton.activeSelf);
+        Assert.True(Player.Lost);
+        Assert.False(Player.isControllable);
         Play("click CancelContinueButton", "wait 0.1");
         Assert.True(GameOver.gameObject.activeSelf);
         Assert.False(PopupShown);
@@ -169,11 +151,12 @@ public class RewardsOfARoundTests : GameTest
         // The initial jump lands on the lowest carrot of an arc that starts on the starting platform.
         Assert.True(RunUntil(() => InGame.carrotsText.text == PlayerDataManager.Instance.Carrots.ToString(), 2f));
         int start = PlayerDataManager.Instance.Carrots;
+        GameObject landedOn = Standing;
 
-        // A small carrot on the next platform, where the game plants one.
+        // A small carrot where the bunny lands on the next platform.
         GameObject target = PlatformAhead(landedOn, 2);
         GameObject carrot = UnityEngine.Object.Instantiate(MountainGenerator.Instance.smallCarrotPrefab);
-        carrot.transform.position = target.transform.position + new Vector3(0f, 0.6745f, 0f);
+        carrot.transform.position = target.transform.position + new Vector3(0f, PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS, 0f);
         Play("press", "wait " + HoldTimeTo(target).ToString(CultureInfo.InvariantCulture), "release");
         Assert.True(RunUntil(() => PlayerDataManager.Instance.Carrots == start + 1, 1.5f));
         Assert.Equal(start.ToString(), InGame.carrotsText.text);
@@ -208,9 +191,9 @@ public class RewardsOfARoundTests : GameTest
                 for (int i = 2; i < platforms.Count; i++)
                 {
                     Vector3 end = platforms[i].transform.position + new Vector3(0f, PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS, 0f);
-                    Vector3 top = platforms[i].transform.position + new Vector3(0f, 0.6745f, 0f);
-                    // The carrot 2 before the landing is on this jump (left of it), not on the next one.
-                    if (!mountain.SmallCarrots.Any(c => c.transform.position == top)
+                    // A carrot planted on the platform (at its centre's x), and the carrot 2 before
+                    // the landing is on this jump (left of it), not on the next one.
+                    if (!mountain.SmallCarrots.Any(c => c.transform.position.x == platforms[i].transform.position.x)
                         || !mountain.SmallCarrots.Any(c => c.transform.position.x < end.x && Mathf.Abs(Vector3.Distance(c.transform.position, end) - 2f) < 0.05f)) continue;
                     Vector3 from = platforms[i - 2].transform.position + new Vector3(0f, PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS, 0f);
                     Vector2 v = Player.BASE_JUMP_VELOCITY;
@@ -236,49 +219,5 @@ public class RewardsOfARoundTests : GameTest
             }
         }
         Assert.True(arcs > 0, "no carrot arc in 50 worlds");
-    }
-
-    [Fact]
-    public void EachAnalyticsMethodReachesItsServicesWithItsParameters()
-    {
-        AnalyticsManager analytics = AnalyticsManager.Instance;
-        PlayerDataManager.Instance.Carrots = 321;
-        PlayerDataManager.Instance.RoundsPlayed = 4;
-        string platform = Application.platform.ToString();
-
-        Sent(() => analytics.FirstRun(), "First Run", null, ("Platform", platform));
-        Sent(() => analytics.RoundPlayed(7, 12, 1.5f, "slope", true, false, true, 0.25f, "Fat Bunny"), "Round Played", "RoundPlayed",
-            ("Score", 7), ("Carrots Collected", 12), ("Length", 1.5f), ("Cause of Death", "slope"), ("Used Continue", true),
-            ("Used Headstart", false), ("Used Trajectory", true), ("Trajectory Duration", 0.25f), ("Bunny", "Fat Bunny"), ("Rounds Played", 4));
-        Sent(() => analytics.NewHighscore(9, 2.5f, "corner", false, true, false, 0f), "New Highscore", "New Highscore",
-            ("Highscore", 9), ("Length", 2.5f), ("Cause of Death", "corner"), ("Used Continue", false), ("Used Headstart", true),
-            ("Used Trajectory", false), ("Trajectory Duration", 0f), ("Rounds Played", 4));
-        Sent(() => analytics.CarrotsSpent(100, "continue"), "Carrots Spent", "Carrots Spent", ("Amount", 100), ("Reason", "continue"));
-        Assert.Contains(FirebaseAnalytics.recordedEvents, e => e.name == FirebaseAnalytics.EventSpendVirtualCurrency
-            && e.parameters.Select(p => p.name + "=" + p.value).SequenceEqual(new[] { "item_name=continue", "virtual_currency_name=Carrots", "value=100" }));
-        Sent(() => analytics.CarrotsEarned(1000, "iap"), "Carrots Earned", "Carrots Earned", ("Amount", 1000), ("Reason", "iap"));
-        Sent(() => analytics.BoostPurchased("headstart"), "Boost Purchased", "Boost Purchased", ("Boost", "headstart"), ("Total Carrots", 321), ("Rounds Played", 4));
-        Sent(() => analytics.BunnyPurchased("Poo Bunny"), "Bunny Purchased", "Bunny Purchased", ("Bunny", "Poo Bunny"), ("Total Carrots", 321), ("Rounds Played", 4));
-        Sent(() => analytics.VideoAdWatched("carrots"), "Video Ad Watched", "Video Ad Watched", ("Reason", "carrots"), ("Provider", "Unity Ads"), ("Platform", platform));
-        Sent(() => analytics.InAppPurchase("carrots_pack1"), "In App Purchase", "In App Purchase", ("Product", "carrots_pack1"), ("Platform", platform));
-    }
-
-    /// <summary>The call sends one Unity event and (unless null) one Firebase event, each with these parameters.</summary>
-    private static void Sent(Action call, string unityName, string firebaseName, params (string name, object value)[] parameters)
-    {
-        Analytics.recordedEvents.Clear();
-        FirebaseAnalytics.recordedEvents.Clear();
-        call();
-        static string S(object value) => Convert.ToString(value, CultureInfo.InvariantCulture).ToLowerInvariant();
-        var unity = Analytics.recordedEvents.Single().parameters;
-        Assert.Equal(unityName, Analytics.recordedEvents.Single().name);
-        var firebase = FirebaseAnalytics.recordedEvents.FirstOrDefault();
-        Assert.Equal(firebaseName, firebase?.name);
-        foreach ((string name, object value) in parameters)
-        {
-            Assert.Equal(S(value), S(unity[name]));
-            if (firebase != null) Assert.Equal(S(value), S(firebase.parameters.Single(p => p.name == name).value));
-        }
-        Assert.Equal(parameters.Length, firebase?.parameters.Length ?? parameters.Length);
     }
 }

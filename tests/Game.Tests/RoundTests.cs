@@ -16,21 +16,6 @@ public class RoundTests : GameTest
     private static float SquashPitch => SfxManager.Instance.sfxList.Single(s => s.id == SfxManager.SfxAudioId.SQUASH).audioSource.pitch;
     private static string Wait(float seconds) => "wait " + seconds.ToString(CultureInfo.InvariantCulture);
 
-    /// <summary>A round of a returning player (tutorial done), once control is given.</summary>
-    private static void StartRound()
-    {
-        PlayerDataManager.Instance.TutorialCompleted = true;
-        Play("click PlayButton", "wait 1");
-    }
-
-    private static bool Spans(GameObject platform, float x, float margin) =>
-        Mathf.Abs(platform.transform.position.x - x) <= Mountain.GetLengthOfPlatform(platform) / 2 + margin;
-
-    /// <summary>The flat platform the bunny stands on.</summary>
-    private static GameObject Standing => Generator.Mountains.SelectMany(m => m.Platforms).First(p =>
-        p.activeInHierarchy && p.CompareTag("FlatTerrain") && Spans(p, Player.transform.position.x, 0.8f) &&
-        Mathf.Abs(p.transform.position.y + PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS - Player.transform.position.y) < 0.05f);
-
     /// <summary>Hops to the flat platform two entries ahead (after a mountain's last, the next one's start) until done.</summary>
     private static void HopUntil(Func<bool> done)
     {

@@ -94,7 +94,8 @@ public class ShopTests : GameTest
         Func<string[]> events = EventsFromNow();
         Advertisement.SetResultForTests(ShowResult.Finished);
         StoreStandIn.SetPaidForTests(true);
-        Play("click IAPWarningContinueButton", "wait 1", "click WatchVideoForCarrotsButton", "wait 1");
+        // The disabled button covers the video's until the carrots tab opens again.
+        Play("click IAPWarningContinueButton", "wait 1", "click WatchVideoForCarrotsButton", "click BunniesTabButton", "click CarrotsTabButton", "click WatchVideoForCarrotsButton", "wait 1");
         Assert.Equal(1100, Carrots);
         Assert.Equal("1100", Shop.carrotsText.text);
         Assert.False(Shown(Shop.shopPopups));
@@ -111,12 +112,7 @@ public class ShopTests : GameTest
         Play(Enumerable.Repeat("key UpArrow", bunnies.Length - 1).ToArray());
         Assert.Equal(Id.MANIACBUNNY, Selected);
 
-        StringWriter output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        try { Play("click PlayButton", "wait 2"); }
-        finally { Console.SetOut(console); }
-        string[] jumpSounds = output.ToString().Split('\n').Where(l => l.StartsWith("[sound] ") && l.Contains("Bunny Jump")).ToArray();
+        string[] jumpSounds = Heard(() => Play("click PlayButton", "wait 2")).Split('\n').Where(l => l.StartsWith("[sound] ") && l.Contains("Bunny Jump")).ToArray();
         Assert.NotEmpty(jumpSounds);
         Assert.All(jumpSounds, l => Assert.StartsWith("[sound] Maniac Bunny Jump", l));
 
