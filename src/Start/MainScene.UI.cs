@@ -11,7 +11,7 @@ public static partial class MainScene
 {
     static void BuildUI()
     {
-        // ---------- Managers ----------
+        #region Managers
         GameManager gameManager = SceneKit.Obj("GameManager").AddComponent<GameManager>();
         gameManager.testingParameters = SceneKit.Obj("TestingParameters").AddComponent<TestingParameters>();
         gameManager.slopeMaterial = new PhysicsMaterial2D("Slope");
@@ -37,8 +37,9 @@ public static partial class MainScene
 
         RectTransform canvas = SceneKit.Ui("Canvas", null);
         canvas.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+        #endregion
 
-        // ---------- Main menu ----------
+        #region Main menu
         RectTransform mainMenuRoot = SceneKit.Ui("MainMenuUI", canvas);
         MainMenuUIController mainMenu = mainMenuRoot.gameObject.AddComponent<MainMenuUIController>();
         mainMenu.animator = SceneKit.Animator(mainMenuRoot.gameObject,
@@ -100,8 +101,9 @@ public static partial class MainScene
         Button menuGetCarrots = SceneKit.Button("MenuGetCarrotsButton", mainMenu.getCarrotsPopup, openShop);
         menuGetCarrots.onClick.AddListener(() => uiManager.shopUI.ShowPanel(1));
         mainMenu.popups = new[] { mainMenu.trajectoryPopup, mainMenu.headstartPopup, mainMenu.getCarrotsPopup };
+        #endregion
 
-        // ---------- In game ----------
+        #region In game
         RectTransform inGameRoot = SceneKit.Ui("InGameUI", canvas, false);
         InGameUIController inGame = inGameRoot.gameObject.AddComponent<InGameUIController>();
         inGame.animator = SceneKit.Animator(inGameRoot.gameObject, ("Hide", inGame.Disable), ("HidePopup", inGame.DisablePopups));
@@ -132,8 +134,9 @@ public static partial class MainScene
         headStartBoostManager.headStartBoostTimerText = SceneKit.Text("HeadStartBoostTimerText", headStartBoostManager.headStartBoostTimerUIParent.transform);
         trajectoryBoostManager.trajectoryBoostTimerUIParent = SceneKit.Ui("TrajectoryBoostTimer", canvas, false).gameObject;
         trajectoryBoostManager.trajectoryBoostTimerText = SceneKit.Text("TrajectoryBoostTimerText", trajectoryBoostManager.trajectoryBoostTimerUIParent.transform);
+        #endregion
 
-        // ---------- Tutorial (an overlay on the in-game screen) ----------
+        #region Tutorial (an overlay on the in-game screen)
         RectTransform tutorialRoot = SceneKit.Ui("TutorialUI", canvas, false);
         TutorialUIController tutorial = tutorialRoot.gameObject.AddComponent<TutorialUIController>();
         tutorial.holdIndicator = SceneKit.Ui("HoldIndicator", tutorialRoot);
@@ -147,8 +150,9 @@ public static partial class MainScene
             ("Show", () => { tutorial.holdIndicator.gameObject.SetActive(true); tutorial.releaseIndicator.gameObject.SetActive(false); }),
             ("Release", () => { tutorial.holdIndicator.gameObject.SetActive(false); tutorial.releaseIndicator.gameObject.SetActive(true); }),
             ("Hide", tutorial.Disable));
+        #endregion
 
-        // ---------- Game over ----------
+        #region Game over
         RectTransform gameOverRoot = SceneKit.Ui("GameOverUI", canvas, false);
         GameOverUIController gameOver = gameOverRoot.gameObject.AddComponent<GameOverUIController>();
         gameOver.profileManager = profileManager;
@@ -170,16 +174,18 @@ public static partial class MainScene
         SceneKit.Button("ReplayButton", gameOverRoot, () => gameManager.Play(true));
         // Home reloads the scene, whose start shows the main menu with its music on a new world.
         SceneKit.Button("HomeButton", gameOverRoot, gameManager.ReloadLevel);
+        #endregion
 
-        // ---------- Peak reward ----------
+        #region Peak reward
         RectTransform peakRewardRoot = SceneKit.Ui("PeakRewardUI", canvas, false);
         PeakRewardUIController peakReward = peakRewardRoot.gameObject.AddComponent<PeakRewardUIController>();
         SceneKit.Animator(peakRewardRoot.gameObject, ("Hide", peakReward.Disable));
         peakReward.inputBlocker = SceneKit.Ui("InputBlocker", peakRewardRoot, false);
         SceneKit.Text("PeakRewardTitle", peakRewardRoot, "New bunny unlocked!");
         peakReward.bunnyNameText = SceneKit.Text("BunnyNameText", peakRewardRoot);
+        #endregion
 
-        // ---------- Shop ----------
+        #region Shop
         RectTransform shopRoot = SceneKit.Ui("ShopUI", canvas, false);
         ShopUIController shop = shopRoot.gameObject.AddComponent<ShopUIController>();
         shop.animator = SceneKit.Animator(shopRoot.gameObject, ("Hide", shop.Disable), ("HidePopup", shop.DisablePopups));
@@ -263,8 +269,9 @@ public static partial class MainScene
         iapButton.onPurchaseFailed.AddListener(monetizationManager.OnFailedPurchase);
         iapContinue.onClick.AddListener(iapButton.Purchase);
         shop.IAPWarningContinueButton = (RectTransform)iapContinue.transform;
+        #endregion
 
-        // ---------- Credits ----------
+        #region Credits
         RectTransform creditsRoot = SceneKit.Ui("CreditsUI", canvas, false);
         CreditsUIController credits = creditsRoot.gameObject.AddComponent<CreditsUIController>();
         credits.animator = SceneKit.Animator(creditsRoot.gameObject, ("Hide", credits.Disable));
@@ -279,16 +286,18 @@ public static partial class MainScene
         uiManager.shopUI = shop;
         uiManager.peakRewardUI = peakReward;
         uiManager.creditsUI = credits;
+        #endregion
 
-        // ---------- Debug and settings, over every screen ----------
+        #region Debug and settings, over every screen
         debugUIManager.debugText = SceneKit.Text("DebugText", canvas, ">");
         RectTransform settings = SceneKit.Ui("SettingsPanel", canvas);
         SceneKit.Button("ReloadButton", settings, gameManager.ReloadLevel);
-        SceneKit.Button("LoadMainSceneButton", settings, () => gameManager.LoadScene(Name));
+        SceneKit.Button("LoadMainSceneButton", settings, () => gameManager.LoadScene(NAME));
         SceneKit.Button("ResetHighscoreButton", settings, gameManager.ResetHighscore);
         SceneKit.Button("DebugPrintButton", settings, () => debugUIManager.Print("Print"));
         SceneKit.Button("DebugAppendButton", settings, () => debugUIManager.Append("Append"));
         SceneKit.Button("DebugClearButton", settings, debugUIManager.Clear);
+        #endregion
 
         // Every button clicks.
         foreach (Button button in canvas.GetComponentsInChildren<Button>(true))

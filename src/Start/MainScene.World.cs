@@ -9,14 +9,14 @@ using UnityEngine;
 public static partial class MainScene
 {
     /// <summary>The project's first user layer, which the platforms use and the game ray-casts.</summary>
-    public const int GroundLayer = 8;
+    public const int GROUND_LAYER = 8;
 
     /// <summary>
     /// Orthographic size 11 gives a minimum width of 11 * 2 * 10/16 = 13.75: half of it (6.875) is
     /// longer than the longest flat platform (6.5), so every slope has a positive length, and the
     /// steepest step (a 2.5 flat then 62.5 degrees) still needs a charge of only about 0.9.
     /// </summary>
-    public const float CameraSize = 11f;
+    public const float CAMERA_SIZE = 11f;
 
     /// <summary>
     /// The bunny's place on the deck: on the 30-long start platform (top at y 0, right end at
@@ -32,7 +32,7 @@ public static partial class MainScene
 
     static void BuildWorld()
     {
-        LayerMask.DefineLayer(GroundLayer, "Ground");
+        LayerMask.DefineLayer(GROUND_LAYER, "Ground");
 
         BuildCamera();
         BuildTerrain();
@@ -45,7 +45,7 @@ public static partial class MainScene
         SceneKit.Obj("ScreenshotTaker").AddComponent<ScreenshotTaker>();
     }
 
-    // ---------------------------------------------------------------- camera and background
+    #region Camera and background
 
     static void BuildCamera()
     {
@@ -55,7 +55,7 @@ public static partial class MainScene
         cameraObject.transform.position = playerStartPosition + new Vector3(4.6f, 5.45f, -10f);
         mainCamera = cameraObject.AddComponent<Camera>();
         mainCamera.orthographic = true;
-        mainCamera.orthographicSize = CameraSize;
+        mainCamera.orthographicSize = CAMERA_SIZE;
 
         // The background rides with the camera; the parallax layers are moved back against the
         // camera's motion by their coefficients, so they seem to scroll at their own depths.
@@ -147,8 +147,9 @@ public static partial class MainScene
         cameraController.parallaxCoefficients = coefficients;
         cameraController.centerCamera = false;
     }
+    #endregion
 
-    // ---------------------------------------------------------------- terrain
+    #region Terrain
 
     static void BuildTerrain()
     {
@@ -156,7 +157,7 @@ public static partial class MainScene
 
         // Platforms collide as a 1 x 0.3 box on the Ground layer; the generator stretches x only.
         GameObject platform = SceneKit.Obj("Platform");
-        platform.layer = GroundLayer;
+        platform.layer = GROUND_LAYER;
         platform.AddComponent<SpriteRenderer>().sprite = SceneKit.BlankSprite(1f, 0.3f);
         BoxCollider2D platformCollider = platform.AddComponent<BoxCollider2D>();
         platformCollider.size = new Vector2(1f, 0.3f);
@@ -230,7 +231,7 @@ public static partial class MainScene
         terrainIllustrator.illustrationLayerPrefab = SceneKit.Prefab(SceneKit.Obj("IllustrationLayer"));
         terrainIllustrator.terrainContainer = terrainContainer;
         // Awake recomputes it from the camera's (aspect-corrected) size.
-        terrainIllustrator.CAMERA_BOTTOM_LIMIT = -CameraSize * 2f;
+        terrainIllustrator.CAMERA_BOTTOM_LIMIT = -CAMERA_SIZE * 2f;
     }
 
     static GameObject Decoration(string name, DecorationType type, float width, float height)
@@ -250,8 +251,9 @@ public static partial class MainScene
         gameObject.transform.position = new Vector3(0f, 0f, -2.5f);
         return gameObject;
     }
+    #endregion
 
-    // ---------------------------------------------------------------- player and bunnies
+    #region Player and bunnies
 
     static void BuildPlayer()
     {
@@ -316,7 +318,7 @@ public static partial class MainScene
 
     static void BuildPeakRewards()
     {
-        BunnyData reward = Array.Find(Bunnies, b => b.id == RewardBunnyId);
+        BunnyData reward = Array.Find(Bunnies, b => b.id == REWARD_BUNNY_ID);
         PeakRewardsManager peakRewardsManager = SceneKit.Obj("PeakRewardsManager").AddComponent<PeakRewardsManager>();
         // The generator adds the PeakSkin to the copy it places on a peak.
         peakRewardsManager.rewardBunny = BunnySkin(reward, null);
@@ -332,8 +334,9 @@ public static partial class MainScene
         star.AddComponent<PeakRewardStarController>();
         peakRewardsManager.peakRewardStarPrefab = SceneKit.Prefab(star);
     }
+    #endregion
 
-    // ---------------------------------------------------------------- audio
+    #region Audio
 
     static void BuildAudio()
     {
@@ -372,8 +375,9 @@ public static partial class MainScene
             sfxManager.sfxList[i - 1] = sfxAudio;
         }
     }
+    #endregion
 
-    // ---------------------------------------------------------------- helpers
+    #region Helpers
 
     static ParticleSystem Particles(string name, Transform parent, int burstCount, float lifetime)
     {
@@ -409,4 +413,6 @@ public static partial class MainScene
         }
         throw new MissingFieldException(target.GetType().Name, field);
     }
+
+    #endregion
 }

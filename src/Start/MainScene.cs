@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public static partial class MainScene
 {
-    public const string Name = "MainScene";
+    public const string NAME = "MainScene";
 
     /// <summary>
     /// The bunnies of the game. BunniesManager cycles by count, so the ids run 0..n-1; the channel
@@ -37,7 +37,7 @@ public static partial class MainScene
     };
 
     /// <summary>The bunny that stands on the peak of mountain 4 as its reward.</summary>
-    public const BunniesManager.BunnyId RewardBunnyId = BunniesManager.BunnyId.BOSSBUNNY;
+    public const BunniesManager.BunnyId REWARD_BUNNY_ID = BunniesManager.BunnyId.BOSSBUNNY;
 
     // Set by the world part, read by the UI part.
     public static Camera mainCamera;

@@ -8,12 +8,12 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public static class Program
 {
-    public const string SplashSceneName = "SplashScene";
+    public const string SPLASH_SCENE_NAME = "SplashScene";
 
     public static void RegisterScenes()
     {
-        SceneManager.RegisterScene(0, SplashSceneName, SplashScene.Build);
-        SceneManager.RegisterScene(1, MainScene.Name, MainScene.Build);
+        SceneManager.RegisterScene(0, SPLASH_SCENE_NAME, SplashScene.Build);
+        SceneManager.RegisterScene(1, MainScene.NAME, MainScene.Build);
     }
 
     public static void Main(string[] args)

@@ -9,8 +9,6 @@ using UnityEngine.UI;
 /// </summary>
 public static class SceneKit
 {
-    public const float PixelsPerUnit = 100f;
-
     public static GameObject Obj(string name, Transform parent = null)
     {
         GameObject gameObject = new GameObject(name);
@@ -31,8 +29,8 @@ public static class SceneKit
     /// <summary>A blank placeholder sprite of the given size in world units.</summary>
     public static Sprite BlankSprite(float width, float height)
     {
-        Texture2D texture = new Texture2D(Mathf.Max(1, Mathf.RoundToInt(width * PixelsPerUnit)), Mathf.Max(1, Mathf.RoundToInt(height * PixelsPerUnit)));
-        return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), PixelsPerUnit);
+        Texture2D texture = new Texture2D(Mathf.Max(1, Mathf.RoundToInt(width * Constants.PPU)), Mathf.Max(1, Mathf.RoundToInt(height * Constants.PPU)));
+        return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), Constants.PPU);
     }
 
     public static SpriteRenderer SpriteObj(string name, Transform parent, float width, float height)
@@ -109,8 +107,8 @@ public static class SceneKit
     /// <summary>A silent placeholder clip of the given length.</summary>
     public static AudioClip Clip(string name, float seconds)
     {
-        const int frequency = 44100;
-        return AudioClip.Create(name, Mathf.Max(1, (int)(seconds * frequency)), 1, frequency, false);
+        const int FREQUENCY = 44100;
+        return AudioClip.Create(name, Mathf.Max(1, (int)(seconds * FREQUENCY)), 1, FREQUENCY, false);
     }
 
     /// <summary>
