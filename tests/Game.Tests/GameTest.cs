@@ -95,11 +95,13 @@ public abstract class GameTest : IDisposable
         return k / PlayerController.JUMP_CHARGE_SCALE - 0.1f;
     }
 
+    /// <summary>The console command that runs the game for that long.</summary>
+    protected static string Wait(float seconds) => "wait " + seconds.ToString(CultureInfo.InvariantCulture);
+
     /// <summary>Holds the screen for that long, releases it and lets the jump play out.</summary>
     protected static void Jump(float holdSeconds, float thenWait = 1.5f)
     {
-        Play("press", "wait " + holdSeconds.ToString(CultureInfo.InvariantCulture), "release",
-            "wait " + thenWait.ToString(CultureInfo.InvariantCulture));
+        Play("press", Wait(holdSeconds), "release", Wait(thenWait));
     }
 
     /// <summary>A round of a returning player (tutorial done), once control is given.</summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -101,7 +100,7 @@ public class LookAndSettingsTests : GameTest
         float hold = HoldTimeTo(PlatformAhead(Standing, 1));
         heard = Heard(() => Play("press", "wait 0.1"));
         float early = squash.pitch;
-        heard += Heard(() => Play("wait " + (hold - 0.1f).ToString(CultureInfo.InvariantCulture), "release", "wait 3"));
+        heard += Heard(() => Play(Wait(hold - 0.1f), "release", "wait 3"));
         Assert.True(squash.pitch > early && early >= 0.85f, "the squash pitch did not rise");
         foreach (string effect in new[] { "SQUASH", "JUMP", "SMACK", "GAMEOVER" })
             Assert.Contains("[sound] " + effect, heard);
@@ -112,7 +111,7 @@ public class LookAndSettingsTests : GameTest
     {
         Camera camera = Camera.main;
         Assert.True(camera.aspect < CameraController.REFERENCE_ASPECT_RATIO);
-        Assert.Equal(MainScene.CameraSize * 2f * CameraController.REFERENCE_ASPECT_RATIO, camera.orthographicSize * 2f * camera.aspect, 3);
+        Assert.Equal(MainScene.CAMERA_SIZE * 2f * CameraController.REFERENCE_ASPECT_RATIO, camera.orthographicSize * 2f * camera.aspect, 3);
 
         StartRound();
         float before = camera.transform.position.x;
@@ -126,7 +125,7 @@ public class LookAndSettingsTests : GameTest
 
         float rest = camera.transform.position.y;
         float hold = HoldTimeTo(PlatformAhead(landed, 1));
-        Play("press", "wait " + hold.ToString(CultureInfo.InvariantCulture), "release");
+        Play("press", Wait(hold), "release");
         float furthest = 0f;
         RunUntil(() => { furthest = Math.Max(furthest, Math.Abs(camera.transform.position.y - rest)); return false; }, 1f);
         Assert.Contains(Player.causeOfDeath, new[] { "slope", "corner" });

@@ -48,7 +48,7 @@ public class PeakTests : GameTest
         Assert.True(RunUntil(() => !tease.activeSelf, 3f), "the tease bunny never left");
         Assert.Equal(XOfPlatform(mountain, 4), tease.transform.position.x, 0.5f);
         Assert.Equal(2, PlayerDataManager.Instance.TeaseBunnyLocation);
-        Assert.False(PlayerDataManager.Instance.GetBunnyOwnership(MainScene.RewardBunnyId));
+        Assert.False(PlayerDataManager.Instance.GetBunnyOwnership(MainScene.REWARD_BUNNY_ID));
     }
 
     [Fact]
@@ -59,7 +59,7 @@ public class PeakTests : GameTest
         PlayerDataManager.Instance.HighestPeakReached = 3;
         PlayerPrefs.SetString("LAST_TIME_OF_HEAD_START_BOOST_ACTIVATION_KEY", System.DateTime.Now.ToString());
         Play("click ReloadButton", "wait 1", "click ShopButton", "wait 1");
-        string rewardName = BunniesManager.Instance.GetBunny(MainScene.RewardBunnyId).bunnyName;
+        string rewardName = BunniesManager.Instance.GetBunny(MainScene.REWARD_BUNNY_ID).bunnyName;
         Text shopName = GameObject.Find(rewardName.Replace(" ", "") + "Name").GetComponent<Text>();
         Assert.Equal("???", shopName.text);
         Play("click ShopBackButton", "wait 1");
@@ -76,7 +76,7 @@ public class PeakTests : GameTest
         Assert.True(Time.timeScale < 0.1f && Camera.main.orthographicSize < size / 2);
         Assert.Single(reward.GetComponentsInChildren<PeakRewardStarController>());
 
-        Assert.True(RunUntil(() => PlayerDataManager.Instance.GetBunnyOwnership(MainScene.RewardBunnyId), 6f), "never owned");
+        Assert.True(RunUntil(() => PlayerDataManager.Instance.GetBunnyOwnership(MainScene.REWARD_BUNNY_ID), 6f), "never owned");
         Assert.Equal(XOfPlatform(mountain, -4), reward.transform.position.x, 0.5f);
         Assert.True(Player.isControllable && UIManager.Instance.inGameUI.gameObject.activeSelf);
         Assert.Equal(1f, Time.timeScale);

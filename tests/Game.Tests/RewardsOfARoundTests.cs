@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using Firebase.Analytics;
 using UnityEngine;
@@ -157,7 +156,7 @@ public class RewardsOfARoundTests : GameTest
         GameObject target = PlatformAhead(landedOn, 2);
         GameObject carrot = UnityEngine.Object.Instantiate(MountainGenerator.Instance.smallCarrotPrefab);
         carrot.transform.position = target.transform.position + new Vector3(0f, PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS, 0f);
-        Play("press", "wait " + HoldTimeTo(target).ToString(CultureInfo.InvariantCulture), "release");
+        Play("press", Wait(HoldTimeTo(target)), "release");
         Assert.True(RunUntil(() => PlayerDataManager.Instance.Carrots == start + 1, 1.5f));
         Assert.Equal(start.ToString(), InGame.carrotsText.text);
         Assert.True(RunUntil(() => InGame.carrotsText.text == (start + 1).ToString(), 2f));
@@ -167,7 +166,7 @@ public class RewardsOfARoundTests : GameTest
         while (landedOn != mountain.PeakPlatform)
         {
             GameObject next = PlatformAhead(landedOn, 2);
-            Play("press", "wait " + HoldTimeTo(next).ToString(CultureInfo.InvariantCulture), "release");
+            Play("press", Wait(HoldTimeTo(next)), "release");
             landedOn = next;
             Assert.True(RunUntil(() => Player.State == PlayerController.BunnyState.IDLE, 2f));
         }

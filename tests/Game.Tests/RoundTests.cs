@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -14,7 +13,6 @@ public class RoundTests : GameTest
     private static MountainGenerator Generator => MountainGenerator.Instance;
     private static bool Music(MusicManager.MusicAudioId id) => MusicManager.Instance.musicList.Single(m => m.id == id).isPlaying;
     private static float SquashPitch => SfxManager.Instance.sfxList.Single(s => s.id == SfxManager.SfxAudioId.SQUASH).audioSource.pitch;
-    private static string Wait(float seconds) => "wait " + seconds.ToString(CultureInfo.InvariantCulture);
 
     /// <summary>Hops to the flat platform two entries ahead (after a mountain's last, the next one's start) until done.</summary>
     private static void HopUntil(Func<bool> done)
