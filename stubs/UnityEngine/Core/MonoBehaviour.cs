@@ -36,11 +36,6 @@ namespace UnityEngine
             Coroutines.Stop(this, c => c.routine == routine);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            Coroutines.Stop(this, c => c == routine);
-        }
-
         public void StopCoroutine(string methodName)
         {
             Coroutines.Stop(this, c => c.methodName == methodName);

@@ -21,11 +21,6 @@ namespace UnityEngine
             return !ReferenceEquals(o, null) && !o.destroyed;
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return IsAlive(o);
-        }
-
         public static bool operator ==(Object a, Object b)
         {
             bool aliveA = IsAlive(a), aliveB = IsAlive(b);
@@ -93,12 +88,6 @@ namespace UnityEngine
                 return;
             }
             go.dontDestroyOnLoad = true;
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] all = FindObjectsOfType<T>();
-            return all.Length > 0 ? all[0] : null;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object

@@ -5,36 +5,17 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         private bool m_IsTrigger;
-        private Vector2 m_Offset;
-        private PhysicsMaterial2D m_SharedMaterial;
 
         // Registry bookkeeping for Physics2D (set on registration, so a clone gets its own).
         internal long physicsId;
 
         public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
-        public Vector2 offset { get => m_Offset; set => m_Offset = value; }
-        public PhysicsMaterial2D sharedMaterial { get => m_SharedMaterial; set => m_SharedMaterial = value; }
-
-        /// <summary>The Rigidbody2D on this GameObject or the nearest parent, or null (static collider).</summary>
-        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
-
-        /// <summary>World-space axis-aligned box around the collider.</summary>
-        public Bounds bounds
-        {
-            get
-            {
-                Shape2D s = GetWorldShape();
-                Vector3 z = transform.position;
-                return new Bounds(new Vector3((s.minX + s.maxX) * 0.5f, (s.minY + s.maxY) * 0.5f, z.z),
-                                  new Vector3(s.maxX - s.minX, s.maxY - s.minY, 0f));
-            }
-        }
 
         /// <summary>World shape from the transform's point at offset, world rotation and lossy scale.</summary>
         internal Shape2D GetWorldShape()
         {
             // One walk up the hierarchy, composing as Transform.TransformPoint does.
-            Vector3 center = new Vector3(m_Offset.x, m_Offset.y, 0f);
+            Vector3 center = Vector3.zero;
             Quaternion rotation = Quaternion.identity;
             Vector3 lossy = Vector3.one;
             for (Transform t = transform; t != null; t = t.parent)

@@ -231,7 +231,7 @@ namespace UnityEngine
                     if (!trigger && !a.dynamic && !b.dynamic) continue;
                     long key = PairKey(a.collider, b.collider);
                     if (currentPairs.Contains(key)) continue;
-                    if (!Shape2D.Touch(a.shape, b.shape, ContactMargin, contactPoints, contactSeparations, out int count, out Vector2 normal))
+                    if (!Shape2D.Touch(a.shape, b.shape, ContactMargin, contactPoints, contactSeparations, out int count, out _))
                         continue;
                     currentPairs.Add(key);
                     if (previousPairs.Contains(key)) continue;
@@ -240,11 +240,7 @@ namespace UnityEngine
                     {
                         p.contacts = new ContactPoint2D[count];
                         for (int k = 0; k < count; k++)
-                            p.contacts[k] = new ContactPoint2D
-                            {
-                                m_Point = contactPoints[k], m_Normal = normal, m_Separation = contactSeparations[k],
-                                m_Collider = a.collider, m_OtherCollider = b.collider
-                            };
+                            p.contacts[k] = new ContactPoint2D { m_Point = contactPoints[k] };
                         newSolid = true;
                     }
                     pending.Add(p);
@@ -262,16 +258,14 @@ namespace UnityEngine
                 SendToSide(b, "OnTriggerEnter2D", a.collider);
                 return;
             }
-            Vector2 va = a.body != null ? a.body.velocity : Vector2.zero;
-            Vector2 vb = b.body != null ? b.body.velocity : Vector2.zero;
             // a's view: the other collider is b.
-            var forA = new Collision2D { m_Collider = b.collider, m_OtherCollider = a.collider, m_Contacts = new ContactPoint2D[p.contacts.Length], m_RelativeVelocity = vb - va };
-            var forB = new Collision2D { m_Collider = a.collider, m_OtherCollider = b.collider, m_Contacts = new ContactPoint2D[p.contacts.Length], m_RelativeVelocity = va - vb };
+            var forA = new Collision2D { m_Collider = b.collider, m_Contacts = new ContactPoint2D[p.contacts.Length] };
+            var forB = new Collision2D { m_Collider = a.collider, m_Contacts = new ContactPoint2D[p.contacts.Length] };
             for (int k = 0; k < p.contacts.Length; k++)
             {
                 ContactPoint2D c = p.contacts[k];
-                forA.m_Contacts[k] = new ContactPoint2D { m_Point = c.m_Point, m_Normal = c.m_Normal, m_Separation = c.m_Separation, m_Collider = b.collider, m_OtherCollider = a.collider };
-                forB.m_Contacts[k] = new ContactPoint2D { m_Point = c.m_Point, m_Normal = -c.m_Normal, m_Separation = c.m_Separation, m_Collider = a.collider, m_OtherCollider = b.collider };
+                forA.m_Contacts[k] = new ContactPoint2D { m_Point = c.m_Point };
+                forB.m_Contacts[k] = new ContactPoint2D { m_Point = c.m_Point };
             }
             SendToSide(a, "OnCollisionEnter2D", forA);
             SendToSide(b, "OnCollisionEnter2D", forB);
@@ -305,11 +299,10 @@ namespace UnityEngine
                 if (!InScene(go) || ((1 << go.layer) & layerMask) == 0) continue;
                 if (c.isTrigger && !queriesHitTriggers) continue;
                 Shape2D s = c.GetWorldShape();
-                if (!s.Raycast(origin, dir, distance, out float d, out Vector2 n)) continue;
+                if (!s.Raycast(origin, dir, distance, out float d, out _)) continue;
                 rayHits.Add(new RaycastHit2D
                 {
-                    m_Point = origin + dir * d, m_Normal = n, m_Distance = d,
-                    m_Fraction = float.IsInfinity(distance) ? 0f : (distance > 0f ? d / distance : 0f),
+                    m_Point = origin + dir * d, m_Distance = d,
                     m_Collider = c
                 });
             }

@@ -20,26 +20,6 @@ namespace UnityEngine
         public bool simulated { get => m_Simulated; set => m_Simulated = value; }
         public bool freezeRotation { get => m_FreezeRotation; set => m_FreezeRotation = value; }
 
-        public Vector2 position
-        {
-            get => transform.position;
-            set
-            {
-                Vector3 p = transform.position;
-                transform.position = new Vector3(value.x, value.y, p.z);
-            }
-        }
-
-        public float rotation
-        {
-            get => transform.rotation.eulerAngles.z;
-            set
-            {
-                Vector3 e = transform.rotation.eulerAngles;
-                transform.rotation = Quaternion.Euler(e.x, e.y, value);
-            }
-        }
-
         internal override void Engine_OnAdded()
         {
             base.Engine_OnAdded();

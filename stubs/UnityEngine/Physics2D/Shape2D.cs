@@ -35,13 +35,6 @@ namespace UnityEngine
         public bool AabbOverlaps(in Shape2D o, float margin) =>
             minX <= o.maxX + margin && o.minX <= maxX + margin && minY <= o.maxY + margin && o.minY <= maxY + margin;
 
-        public bool Contains(Vector2 p)
-        {
-            Vector2 d = p - c;
-            if (isCircle) return d.sqrMagnitude <= r * r;
-            return Math.Abs(Vector2.Dot(d, ax)) <= hx && Math.Abs(Vector2.Dot(d, ay)) <= hy;
-        }
-
         private static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
 
         /// <summary>

@@ -9,8 +9,6 @@ namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        public float speed { get; set; } = 1f;
-
         private List<string> eventTriggers = new List<string>();
         private List<Action> eventCallbacks = new List<Action>();
         private HashSet<string> setTriggers = new HashSet<string>();
@@ -50,12 +48,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value)
         {
             floats[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            float value;
-            return floats.TryGetValue(name, out value) ? value : 0f;
         }
 
         internal override void Engine_OnCloned(Component original)

@@ -27,32 +27,9 @@ namespace UnityEngine
             _floats = new Dictionary<string, float>(source._floats);
         }
 
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
         public void SetColor(string name, Color value)
         {
             _colors[name] = value;
-        }
-
-        public Color GetColor(string name)
-        {
-            Color value;
-            return _colors.TryGetValue(name, out value) ? value : Color.white;
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            _floats[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            float value;
-            return _floats.TryGetValue(name, out value) ? value : 0f;
         }
     }
 }

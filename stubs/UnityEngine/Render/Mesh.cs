@@ -1,7 +1,5 @@
 // Stand-in for UnityEngine.Mesh (Unity engine geometry): keeps vertex data; every array property
 // returns a copy and stores a copy, as the engine does; bounds come from the vertices.
-using System;
-
 namespace UnityEngine
 {
     public class Mesh : Object
@@ -35,21 +33,5 @@ namespace UnityEngine
         public Color[] colors { get { return CopyOf(_colors); } set { _colors = CopyOf(value); } }
 
         public int vertexCount { get { return _vertices.Length; } }
-
-        public Bounds bounds
-        {
-            get
-            {
-                if (_vertices.Length == 0) return new Bounds(Vector3.zero, Vector3.zero);
-                Vector3 min = _vertices[0];
-                Vector3 max = _vertices[0];
-                foreach (Vector3 v in _vertices)
-                {
-                    min = new Vector3(Math.Min(min.x, v.x), Math.Min(min.y, v.y), Math.Min(min.z, v.z));
-                    max = new Vector3(Math.Max(max.x, v.x), Math.Max(max.y, v.y), Math.Max(max.z, v.z));
-                }
-                return new Bounds((min + max) * 0.5f, max - min);
-            }
-        }
     }
 }

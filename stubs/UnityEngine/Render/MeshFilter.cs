@@ -7,12 +7,6 @@ namespace UnityEngine
         private Mesh _sharedMesh;
         private Mesh _ownMesh;
 
-        public Mesh sharedMesh
-        {
-            get { return _sharedMesh; }
-            set { _sharedMesh = value; }
-        }
-
         public Mesh mesh
         {
             get

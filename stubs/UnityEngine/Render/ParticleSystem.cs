@@ -28,10 +28,6 @@ namespace UnityEngine
         private bool playing;
         private float lastUpdateTime;
 
-        public bool isPlaying { get { Advance(); return playing; } }
-        // One burst is emitted per Play, so the system counts as emitting for as long as it plays.
-        public bool isEmitting { get { return isPlaying; } }
-
         public void Play()
         {
             Advance();
@@ -56,12 +52,6 @@ namespace UnityEngine
         {
             Advance();
             playing = false;
-        }
-
-        public void Clear()
-        {
-            particles.Clear();
-            lastUpdateTime = Time.time;
         }
 
         public int GetParticles(Particle[] particles)

@@ -11,12 +11,6 @@ namespace UnityEngine
         // The copy this renderer made on first access of `material`, as the engine does.
         private Material _instanceMaterial;
 
-        public Material sharedMaterial
-        {
-            get { return _sharedMaterial; }
-            set { _sharedMaterial = value; }
-        }
-
         public Material material
         {
             get

@@ -12,7 +12,6 @@ namespace UnityEngine
         public float minVertexDistance { get; set; } = 0.1f;
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
 
         private List<Vector3> points = new List<Vector3>();
         private List<float> pointTimes = new List<float>();

@@ -4,18 +4,9 @@ namespace UnityEngine.EventSystems
 {
     public interface IEventSystemHandler { }
 
-    public interface IPointerDownHandler : IEventSystemHandler
-    {
-        void OnPointerDown(PointerEventData eventData);
-    }
+    public interface IPointerDownHandler : IEventSystemHandler { }
 
-    public interface IPointerUpHandler : IEventSystemHandler
-    {
-        void OnPointerUp(PointerEventData eventData);
-    }
+    public interface IPointerUpHandler : IEventSystemHandler { }
 
-    public class PointerEventData
-    {
-        public Vector2 position { get; set; }
-    }
+    public class PointerEventData { }
 }
