@@ -108,7 +108,7 @@ namespace UnityEngine
         {
             if (mute) return;
             string text = "[sound] " + clip.name + note;
-            if (loop && note != " (one shot)") text += " (loop)";
+            if (loop) text += " (loop)";
             if (_pitch != 1f) text += " (pitch " + _pitch.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + ")";
             Console.WriteLine(text);
         }

@@ -24,8 +24,6 @@ namespace UnityEngine
         /// <summary>Stand-in API: every exception a script threw (the engine logs it and goes on).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
-        internal static event Action LateFrameHooks;
-
         // Every live GameObject of the running scene (DontDestroyOnLoad ones included), as a snapshot.
         internal static IEnumerable<GameObject> SceneObjects
         {
@@ -85,7 +83,6 @@ namespace UnityEngine
                 SendToAll(m => m.Update);
                 Coroutines.UpdatePass();
                 SendToAll(m => m.LateUpdate);
-                LateFrameHooks?.Invoke();
                 EndOfFrame();
             }
             finally { inFrame = false; }

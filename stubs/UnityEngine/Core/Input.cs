@@ -12,7 +12,6 @@ namespace UnityEngine
         private static readonly HashSet<string> buttonsUp = new HashSet<string>();
         private static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> keysTapped = new HashSet<KeyCode>();
 
         public static bool GetButton(string buttonName) => buttonsHeld.Contains(buttonName);
@@ -45,12 +44,7 @@ namespace UnityEngine
             buttonsDown.Clear();
             buttonsUp.Clear();
             keysDown.Clear();
-            keysUp.Clear();
-            foreach (KeyCode key in keysTapped)
-            {
-                keysHeld.Remove(key);
-                keysUp.Add(key);
-            }
+            foreach (KeyCode key in keysTapped) keysHeld.Remove(key);
             keysTapped.Clear();
         }
 
@@ -61,7 +55,6 @@ namespace UnityEngine
             buttonsUp.Clear();
             keysHeld.Clear();
             keysDown.Clear();
-            keysUp.Clear();
             keysTapped.Clear();
         }
     }

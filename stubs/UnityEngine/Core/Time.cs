@@ -16,7 +16,6 @@ namespace UnityEngine
 
         public static float time => (float)(inFixedStep ? fixedTimeExact : timeExact);
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta;
-        public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup => (float)unscaledExact;
         public static int frameCount { get; private set; }
         // Clamped to 0.0001 when set, as the engine does.
@@ -39,7 +38,6 @@ namespace UnityEngine
         internal static void BeginFrame(float realDelta)
         {
             frameCount++;
-            unscaledDeltaTime = realDelta;
             unscaledExact += realDelta;
             frameDelta = realDelta * timeScaleValue;
             timeExact += frameDelta;
@@ -59,7 +57,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             timeExact = unscaledExact = fixedTimeExact = 0;
-            frameDelta = unscaledDeltaTime = 0f;
+            frameDelta = 0f;
             inFixedStep = false;
             frameCount = 0;
             timeScaleValue = 1f;

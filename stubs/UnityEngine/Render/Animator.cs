@@ -11,8 +11,6 @@ namespace UnityEngine
     {
         private List<string> eventTriggers = new List<string>();
         private List<Action> eventCallbacks = new List<Action>();
-        private HashSet<string> setTriggers = new HashSet<string>();
-        private Dictionary<string, float> floats = new Dictionary<string, float>();
 
         // Stand-in only: what the animation clip reached by `trigger` does through its animation
         // events (e.g. a screen's Hide clip ends by calling its Disable method).
@@ -28,35 +26,20 @@ namespace UnityEngine
             for (int i = 0; i < eventTriggers.Count; i++)
                 if (eventTriggers[i] == name) callbacks.Add(eventCallbacks[i]);
 
-            if (callbacks.Count == 0 || !enabled || !gameObject.activeInHierarchy)
-            {
-                setTriggers.Add(name);
-                return;
-            }
-            setTriggers.Remove(name);
+            if (!enabled || !gameObject.activeInHierarchy) return;
             foreach (Action callback in callbacks)
                 callback();
         }
 
-        public void ResetTrigger(string name)
-        {
-            setTriggers.Remove(name);
-        }
+        public void ResetTrigger(string name) { }
 
-        // Stand-in only: whether a trigger is still set (not consumed, not reset).
-
-        public void SetFloat(string name, float value)
-        {
-            floats[name] = value;
-        }
+        public void SetFloat(string name, float value) { }
 
         internal override void Engine_OnCloned(Component original)
         {
-            // The copy keeps the registered events (same callbacks) but owns its parameter state.
+            // The copy keeps the registered events (same callbacks) in lists of its own.
             eventTriggers = new List<string>(eventTriggers);
             eventCallbacks = new List<Action>(eventCallbacks);
-            setTriggers = new HashSet<string>(setTriggers);
-            floats = new Dictionary<string, float>(floats);
         }
     }
 }
