@@ -8,12 +8,10 @@ namespace LibraMage
     public struct Circle
     {
         public Vector2 Center;
-        public float Radius;
 
         public Circle(Vector2 center, float radius)
         {
             Center = center;
-            Radius = radius;
         }
     }
 }
