@@ -104,7 +104,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (rc.m_Type0 != null && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
+                if (rc.requiredComponent != null && GetComponent(rc.requiredComponent) == null) AddComponent(rc.requiredComponent);
 
             Component c = (Component)Activator.CreateInstance(type, true);
             c.go = this;

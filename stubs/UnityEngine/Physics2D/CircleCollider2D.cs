@@ -6,13 +6,13 @@ namespace UnityEngine
 {
     public class CircleCollider2D : Collider2D
     {
-        private float m_Radius = 0.5f;
+        private float _radius = 0.5f;
 
-        public float radius { get => m_Radius; set => m_Radius = value; }
+        public float radius { get => _radius; set => _radius = value; }
 
         internal override Shape2D MakeShape(Vector2 center, Quaternion rotation, Vector3 lossy)
         {
-            return Shape2D.Circle(center, m_Radius * Math.Max(Math.Abs(lossy.x), Math.Abs(lossy.y)));
+            return Shape2D.Circle(center, _radius * Math.Max(Math.Abs(lossy.x), Math.Abs(lossy.y)));
         }
     }
 }

@@ -4,12 +4,12 @@ namespace UnityEngine
 {
     public abstract class Collider2D : Behaviour
     {
-        private bool m_IsTrigger;
+        private bool _isTrigger;
 
         // Registry bookkeeping for Physics2D (set on registration, so a clone gets its own).
         internal long physicsId;
 
-        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
+        public bool isTrigger { get => _isTrigger; set => _isTrigger = value; }
 
         /// <summary>World shape from the transform's point at offset, world rotation and lossy scale.</summary>
         internal Shape2D GetWorldShape()

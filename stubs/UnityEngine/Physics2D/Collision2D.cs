@@ -4,11 +4,11 @@ namespace UnityEngine
 {
     public class Collision2D
     {
-        internal Collider2D m_Collider;
-        internal ContactPoint2D[] m_Contacts;
+        internal Collider2D collider;
+        internal ContactPoint2D[] _contacts;
 
-        public GameObject gameObject => m_Collider.gameObject;
-        public ContactPoint2D[] contacts => m_Contacts;
+        public GameObject gameObject => collider.gameObject;
+        public ContactPoint2D[] contacts => _contacts;
 
     }
 }

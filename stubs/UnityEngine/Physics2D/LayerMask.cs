@@ -7,7 +7,7 @@ namespace UnityEngine
     [Serializable]
     public struct LayerMask
     {
-        private int m_Mask;
+        private int mask;
 
         private static readonly string[] names = new string[32];
 
@@ -20,8 +20,8 @@ namespace UnityEngine
             names[5] = "UI";
         }
 
-        public static implicit operator int(LayerMask mask) => mask.m_Mask;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
+        public static implicit operator int(LayerMask mask) => mask.mask;
+        public static implicit operator LayerMask(int intVal) => new LayerMask { mask = intVal };
 
         /// <summary>Stand-in only: names a user layer, as the project's tag manager settings do.</summary>
         public static void DefineLayer(int layer, string layerName) { names[layer] = layerName; }

@@ -240,7 +240,7 @@ namespace UnityEngine
                     {
                         p.contacts = new ContactPoint2D[count];
                         for (int k = 0; k < count; k++)
-                            p.contacts[k] = new ContactPoint2D { m_Point = contactPoints[k] };
+                            p.contacts[k] = new ContactPoint2D { _point = contactPoints[k] };
                         newSolid = true;
                     }
                     pending.Add(p);
@@ -259,13 +259,13 @@ namespace UnityEngine
                 return;
             }
             // a's view: the other collider is b.
-            var forA = new Collision2D { m_Collider = b.collider, m_Contacts = new ContactPoint2D[p.contacts.Length] };
-            var forB = new Collision2D { m_Collider = a.collider, m_Contacts = new ContactPoint2D[p.contacts.Length] };
+            var forA = new Collision2D { collider = b.collider, _contacts = new ContactPoint2D[p.contacts.Length] };
+            var forB = new Collision2D { collider = a.collider, _contacts = new ContactPoint2D[p.contacts.Length] };
             for (int k = 0; k < p.contacts.Length; k++)
             {
                 ContactPoint2D c = p.contacts[k];
-                forA.m_Contacts[k] = new ContactPoint2D { m_Point = c.m_Point };
-                forB.m_Contacts[k] = new ContactPoint2D { m_Point = c.m_Point };
+                forA._contacts[k] = new ContactPoint2D { _point = c._point };
+                forB._contacts[k] = new ContactPoint2D { _point = c._point };
             }
             SendToSide(a, "OnCollisionEnter2D", forA);
             SendToSide(b, "OnCollisionEnter2D", forB);
@@ -281,7 +281,7 @@ namespace UnityEngine
         }
 
         private static readonly List<RaycastHit2D> rayHits = new List<RaycastHit2D>();
-        private static readonly Comparison<RaycastHit2D> ByDistance = (x, y) => x.m_Distance.CompareTo(y.m_Distance);
+        private static readonly Comparison<RaycastHit2D> ByDistance = (x, y) => x.distance.CompareTo(y.distance);
 
         /// <summary>
         /// Casts a ray against the enabled colliders on the mask's layers; writes the hits nearest first
@@ -302,8 +302,8 @@ namespace UnityEngine
                 if (!s.Raycast(origin, dir, distance, out float d, out _)) continue;
                 rayHits.Add(new RaycastHit2D
                 {
-                    m_Point = origin + dir * d, m_Distance = d,
-                    m_Collider = c
+                    _point = origin + dir * d, distance = d,
+                    _collider = c
                 });
             }
             rayHits.Sort(ByDistance);

@@ -3,11 +3,11 @@ namespace UnityEngine
 {
     public struct RaycastHit2D
     {
-        internal Vector2 m_Point;
-        internal float m_Distance;
-        internal Collider2D m_Collider;
+        internal Vector2 _point;
+        internal float distance;
+        internal Collider2D _collider;
 
-        public Vector2 point { get => m_Point; set => m_Point = value; }
-        public Collider2D collider => m_Collider;
+        public Vector2 point { get => _point; set => _point = value; }
+        public Collider2D collider => _collider;
     }
 }

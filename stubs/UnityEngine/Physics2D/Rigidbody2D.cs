@@ -4,21 +4,21 @@ namespace UnityEngine
 {
     public class Rigidbody2D : Component
     {
-        private Vector2 m_Velocity;
-        private float m_AngularVelocity;
-        private float m_GravityScale = 1f;
-        private bool m_IsKinematic;
-        private bool m_Simulated = true;
-        private bool m_FreezeRotation;
+        private Vector2 _velocity;
+        private float _angularVelocity;
+        private float _gravityScale = 1f;
+        private bool _isKinematic;
+        private bool _simulated = true;
+        private bool _freezeRotation;
 
-        public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
+        public Vector2 velocity { get => _velocity; set => _velocity = value; }
         /// <summary>Degrees per second about z.</summary>
-        public float angularVelocity { get => m_AngularVelocity; set => m_AngularVelocity = value; }
-        public float gravityScale { get => m_GravityScale; set => m_GravityScale = value; }
+        public float angularVelocity { get => _angularVelocity; set => _angularVelocity = value; }
+        public float gravityScale { get => _gravityScale; set => _gravityScale = value; }
         /// <summary>A kinematic body ignores gravity but still moves by its velocity.</summary>
-        public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
-        public bool simulated { get => m_Simulated; set => m_Simulated = value; }
-        public bool freezeRotation { get => m_FreezeRotation; set => m_FreezeRotation = value; }
+        public bool isKinematic { get => _isKinematic; set => _isKinematic = value; }
+        public bool simulated { get => _simulated; set => _simulated = value; }
+        public bool freezeRotation { get => _freezeRotation; set => _freezeRotation = value; }
 
         internal override void Engine_OnAdded()
         {
