@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.GameObject (Unity engine object model): name, tag, layer, active state,
 // components (lookup by base type or interface, AddComponent honouring [RequireComponent]) and the
-// scene lookups Find / FindWithTag of active objects.
+// scene lookup Find of active objects.
 using System;
 using System.Collections.Generic;
 

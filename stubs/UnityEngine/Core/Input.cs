@@ -31,7 +31,7 @@ namespace UnityEngine
             if (buttonsHeld.Remove(buttonName)) buttonsUp.Add(buttonName);
         }
 
-        /// <summary>Stand-in API: the key is down and held for the next frame, and up the frame after.</summary>
+        /// <summary>Stand-in API: the key is down and held for the next frame, and released the frame after.</summary>
         public static void TapKey(KeyCode key)
         {
             keysHeld.Add(key);

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Object (Unity engine object model): Unity's null semantics (a destroyed object
-// equals null and is false), Destroy at the end of the frame or after a delay in scaled seconds,
-// DestroyImmediate, Instantiate (deep hierarchy copy, see Cloner.cs), DontDestroyOnLoad, FindObjectOfType(s).
+// equals null), Destroy at the end of the frame or after a delay in scaled seconds, DestroyImmediate,
+// Instantiate (deep hierarchy copy, see Cloner.cs), DontDestroyOnLoad, FindObjectsOfType.
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.BoxCollider2D (Unity 2D physics): a box of `size` around `offset`, turned by the
-// transform's z rotation and scaled by its lossy scale.
+// Stand-in for UnityEngine.BoxCollider2D (Unity 2D physics): a box of `size` around the transform's
+// position, turned by its z rotation and scaled by its lossy scale.
 using System;
 
 namespace UnityEngine

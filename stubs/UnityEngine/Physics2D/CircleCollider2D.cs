@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.CircleCollider2D (Unity 2D physics): a circle of `radius` around `offset`,
-// scaled by the larger of the transform's lossy x/y scale.
+// Stand-in for UnityEngine.CircleCollider2D (Unity 2D physics): a circle of `radius` around the
+// transform's position, scaled by the larger of its lossy x/y scale.
 using System;
 
 namespace UnityEngine

@@ -11,7 +11,7 @@ namespace UnityEngine
 
         public bool isTrigger { get => _isTrigger; set => _isTrigger = value; }
 
-        /// <summary>World shape from the transform's point at offset, world rotation and lossy scale.</summary>
+        /// <summary>World shape from the transform's world position, rotation and lossy scale.</summary>
         internal Shape2D GetWorldShape()
         {
             // One walk up the hierarchy, composing as Transform.TransformPoint does.

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Collision2D (Unity 2D physics): what OnCollisionEnter2D receives, seen from
-// the receiving side (collider = the other one, otherCollider = the receiver's own).
+// the receiving side (gameObject is the other collider's).
 namespace UnityEngine
 {
     public class Collision2D

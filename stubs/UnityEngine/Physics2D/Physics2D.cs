@@ -84,7 +84,7 @@ namespace UnityEngine
             return any;
         }
 
-        // The body a collider belongs to: the nearest one up its hierarchy (as attachedRigidbody).
+        // The body a collider belongs to: the nearest one up its hierarchy (the engine's attachedRigidbody).
         private static Rigidbody2D OwnerOf(Collider2D c)
         {
             if (bodyOwners.Count == 0) return null;

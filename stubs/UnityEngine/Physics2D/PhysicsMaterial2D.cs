@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.PhysicsMaterial2D (Unity 2D physics): friction and bounciness holder; the
-// plain physics here has no collision response, so the values are only kept.
+// Stand-in for UnityEngine.PhysicsMaterial2D (Unity 2D physics): a named material; the plain physics
+// here has no collision response, so it holds no friction or bounciness.
 namespace UnityEngine
 {
     public class PhysicsMaterial2D : Object

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.RaycastHit2D (Unity 2D physics): one hit of a 2D ray cast; false when empty.
+// Stand-in for UnityEngine.RaycastHit2D (Unity 2D physics): one hit of a 2D ray cast: its point and collider.
 namespace UnityEngine
 {
     public struct RaycastHit2D

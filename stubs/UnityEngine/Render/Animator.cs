@@ -1,7 +1,6 @@
-// Stand-in for UnityEngine.Animator (Unity engine animation): keeps trigger and float parameters; no
-// clip is played. The scene registers, per trigger, what the clip's animation events would do
-// (RegisterEvent); SetTrigger on an active, enabled animator runs them at once and consumes the
-// trigger. Triggers with nothing registered, or set while inactive, stay set until ResetTrigger.
+// Stand-in for UnityEngine.Animator (Unity engine animation): no clip is played and no parameter is
+// kept. The scene registers, per trigger, what the clip's animation events would do (RegisterEvent);
+// SetTrigger on an active, enabled animator runs them at once; otherwise it does nothing.
 using System;
 using System.Collections.Generic;
 

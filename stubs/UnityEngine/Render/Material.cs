@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Material (Unity engine rendering): a shader and its named colours, floats
-// and main texture; nothing is drawn.
+// Stand-in for UnityEngine.Material (Unity engine rendering): a shader and a main texture; colours set
+// on it are not kept; nothing is drawn.
 namespace UnityEngine
 {
     public class Material : Object

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Mesh (Unity engine geometry): keeps vertex data; every array property
-// returns a copy and stores a copy, as the engine does; bounds come from the vertices.
+// returns a copy and stores a copy, as the engine does.
 namespace UnityEngine
 {
     public class Mesh : Object

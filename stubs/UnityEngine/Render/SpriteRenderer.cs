@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.SpriteRenderer (Unity engine 2D rendering): keeps sprite, tint and flips.
+// Stand-in for UnityEngine.SpriteRenderer (Unity engine 2D rendering): keeps sprite and tint.
 namespace UnityEngine
 {
     public class SpriteRenderer : Renderer

@@ -1,6 +1,5 @@
-// Stand-in for UnityEngine.TrailRenderer (Unity engine rendering): records the points its object passes
-// through (one each frame it has moved at least minVertexDistance) and drops those older than `time`;
-// Clear empties them. Nothing is drawn.
+// Stand-in for UnityEngine.TrailRenderer (Unity engine rendering): keeps its settings; no trail is
+// recorded or drawn, so Clear has nothing to empty.
 namespace UnityEngine
 {
     public class TrailRenderer : Renderer

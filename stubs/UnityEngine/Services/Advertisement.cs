@@ -1,4 +1,4 @@
-// Stand-in for the Unity Ads service (UnityEngine.Advertisements): records and prints, no network.
+// Stand-in for the Unity Ads service (UnityEngine.Advertisements): prints, no network.
 // There is no ad here: IsReady is false and Show answers ShowResult.Failed, unless a test's own call
 // SetResultForTests(result) chose the outcome (it stays until changed; null restores "no ad").
 using System;

@@ -1,6 +1,6 @@
-// Stand-in for the Unity IAP store service (UnityEngine.Purchasing, codeless IAP button): records and
-// prints, no network. The store answers unpaid (failed) unless a test's own call
-// StoreStandIn.SetPaidForTests(true) says the buyer pays.
+// Stand-in for the Unity IAP store service (UnityEngine.Purchasing, codeless IAP button): prints, no
+// network. The store answers unpaid (failed) unless a test's own call StoreStandIn.SetPaidForTests(true)
+// says the buyer pays.
 using System;
 using UnityEngine.Events;
 

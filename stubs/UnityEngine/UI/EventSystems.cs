@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.EventSystems pointer interfaces (Unity UI events): the handler interfaces
-// scripts implement and the event data passed to them.
+// scripts declare and the event data type their handlers take; nothing sends pointer events here.
 namespace UnityEngine.EventSystems
 {
     public interface IEventSystemHandler { }

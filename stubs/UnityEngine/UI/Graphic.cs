@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Graphic (Unity UI): the tint and raycast flag of a UI element; nothing is drawn.
+// Stand-in for UnityEngine.UI.Graphic (Unity UI): the tint of a UI element; nothing is drawn.
 namespace UnityEngine.UI
 {
     public class Graphic : MonoBehaviour

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Image (Unity UI): keeps its sprite and fill amount; nothing is drawn.
+// Stand-in for UnityEngine.UI.Image (Unity UI): keeps its sprite; nothing is drawn.
 namespace UnityEngine.UI
 {
     public class Image : Graphic
