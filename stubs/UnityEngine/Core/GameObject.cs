@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.GameObject (Unity engine object model): name, tag, layer, active state,
 // components (lookup by base type or interface, AddComponent honouring [RequireComponent]) and the
-// scene lookups Find / FindWithTag of active objects.
+// scene lookup Find of active objects.
 using System;
 using System.Collections.Generic;
 
@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, new Type[0]) { }
 
@@ -82,12 +80,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> list = new List<T>();
@@ -104,17 +96,6 @@ namespace UnityEngine
                 CollectInChildren(child.gameObject, includeInactive, list);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transformRef; t != null; t = t.parentRef)
-            {
-                if (!t.gameObject.activeInHierarchy) continue;
-                T found = t.gameObject.GetComponent<T>();
-                if (found != null) return found;
-            }
-            return default(T);
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -123,8 +104,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type required in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (required != null && GetComponent(required) == null) AddComponent(required);
+                if (rc.requiredComponent != null && GetComponent(rc.requiredComponent) == null) AddComponent(rc.requiredComponent);
 
             Component c = (Component)Activator.CreateInstance(type, true);
             c.go = this;

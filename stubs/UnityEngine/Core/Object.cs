@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Object (Unity engine object model): Unity's null semantics (a destroyed object
-// equals null and is false), Destroy at the end of the frame or after a delay in scaled seconds,
-// DestroyImmediate, Instantiate (deep hierarchy copy, see Cloner.cs), DontDestroyOnLoad, FindObjectOfType(s).
+// equals null), Destroy at the end of the frame or after a delay in scaled seconds, DestroyImmediate,
+// Instantiate (deep hierarchy copy, see Cloner.cs), DontDestroyOnLoad, FindObjectsOfType.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -19,11 +19,6 @@ namespace UnityEngine
         internal static bool IsAlive(Object o)
         {
             return !ReferenceEquals(o, null) && !o.destroyed;
-        }
-
-        public static implicit operator bool(Object o)
-        {
-            return IsAlive(o);
         }
 
         public static bool operator ==(Object a, Object b)
@@ -93,12 +88,6 @@ namespace UnityEngine
                 return;
             }
             go.dontDestroyOnLoad = true;
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] all = FindObjectsOfType<T>();
-            return all.Length > 0 ? all[0] : null;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object

@@ -1,21 +1,12 @@
 // Stand-in for UnityEngine.EventSystems pointer interfaces (Unity UI events): the handler interfaces
-// scripts implement and the event data passed to them.
+// scripts declare and the event data type their handlers take; nothing sends pointer events here.
 namespace UnityEngine.EventSystems
 {
     public interface IEventSystemHandler { }
 
-    public interface IPointerDownHandler : IEventSystemHandler
-    {
-        void OnPointerDown(PointerEventData eventData);
-    }
+    public interface IPointerDownHandler : IEventSystemHandler { }
 
-    public interface IPointerUpHandler : IEventSystemHandler
-    {
-        void OnPointerUp(PointerEventData eventData);
-    }
+    public interface IPointerUpHandler : IEventSystemHandler { }
 
-    public class PointerEventData
-    {
-        public Vector2 position { get; set; }
-    }
+    public class PointerEventData { }
 }
