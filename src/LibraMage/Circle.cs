@@ -9,7 +9,7 @@ namespace LibraMage
     {
         public Vector2 Center;
 
-        public Circle(Vector2 center, float radius)
+        public Circle(Vector2 center)
         {
             Center = center;
         }

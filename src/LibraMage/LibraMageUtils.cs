@@ -39,7 +39,7 @@ namespace LibraMage
             Vector2 firstTangentPoint = intersection + firstDirection * distanceToTangentPoints;
             Vector2 secondTangentPoint = intersection + secondDirection * distanceToTangentPoints;
 
-            return new TangentCircleResult(new Circle(center, radius), firstTangentPoint, secondTangentPoint);
+            return new TangentCircleResult(new Circle(center), firstTangentPoint, secondTangentPoint);
         }
 
         /// <summary>
