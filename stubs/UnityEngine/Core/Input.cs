@@ -8,7 +8,6 @@ namespace UnityEngine
     public static class Input
     {
         private static readonly HashSet<string> buttonsHeld = new HashSet<string>();
-        private static readonly HashSet<string> buttonsDown = new HashSet<string>();
         private static readonly HashSet<string> buttonsUp = new HashSet<string>();
         private static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
@@ -19,10 +18,10 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => keysHeld.Contains(key);
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 
-        /// <summary>Stand-in API: the button goes down (held from the next frame on; "down" for one frame).</summary>
+        /// <summary>Stand-in API: the button goes down (held from the next frame on).</summary>
         public static void PressButton(string buttonName)
         {
-            if (buttonsHeld.Add(buttonName)) buttonsDown.Add(buttonName);
+            buttonsHeld.Add(buttonName);
         }
 
         /// <summary>Stand-in API: the button goes up ("up" for the next frame).</summary>
@@ -41,7 +40,6 @@ namespace UnityEngine
 
         internal static void EndFrame()
         {
-            buttonsDown.Clear();
             buttonsUp.Clear();
             keysDown.Clear();
             foreach (KeyCode key in keysTapped) keysHeld.Remove(key);
@@ -51,7 +49,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             buttonsHeld.Clear();
-            buttonsDown.Clear();
             buttonsUp.Clear();
             keysHeld.Clear();
             keysDown.Clear();
@@ -61,21 +58,10 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        C = 99,
         UpArrow = 273,
         DownArrow = 274,
         RightArrow = 275,
-        LeftArrow = 276,
-        LeftShift = 304,
-        Mouse0 = 323,
-        Mouse1 = 324,
-        Mouse2 = 325
+        LeftArrow = 276
     }
 }

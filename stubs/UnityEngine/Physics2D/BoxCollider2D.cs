@@ -6,9 +6,7 @@ namespace UnityEngine
 {
     public class BoxCollider2D : Collider2D
     {
-        private Vector2 _size = Vector2.one;
-
-        public Vector2 size { get => _size; set => _size = value; }
+        public Vector2 size { get; set; } = Vector2.one;
 
         internal override Shape2D MakeShape(Vector2 center, Quaternion rotation, Vector3 lossy)
         {
@@ -16,7 +14,7 @@ namespace UnityEngine
             Vector2 ax = new Vector2(right.x, right.y);
             float len = ax.magnitude;
             ax = len > 1e-6f ? ax / len : Vector2.right;
-            return Shape2D.Box(center, ax, Math.Abs(_size.x * lossy.x) * 0.5f, Math.Abs(_size.y * lossy.y) * 0.5f);
+            return Shape2D.Box(center, ax, Math.Abs(size.x * lossy.x) * 0.5f, Math.Abs(size.y * lossy.y) * 0.5f);
         }
     }
 }

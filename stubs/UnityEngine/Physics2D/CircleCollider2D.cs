@@ -6,13 +6,11 @@ namespace UnityEngine
 {
     public class CircleCollider2D : Collider2D
     {
-        private float _radius = 0.5f;
-
-        public float radius { get => _radius; set => _radius = value; }
+        public float radius { get; set; } = 0.5f;
 
         internal override Shape2D MakeShape(Vector2 center, Quaternion rotation, Vector3 lossy)
         {
-            return Shape2D.Circle(center, _radius * Math.Max(Math.Abs(lossy.x), Math.Abs(lossy.y)));
+            return Shape2D.Circle(center, radius * Math.Max(Math.Abs(lossy.x), Math.Abs(lossy.y)));
         }
     }
 }

@@ -4,12 +4,10 @@ namespace UnityEngine
 {
     public abstract class Collider2D : Behaviour
     {
-        private bool _isTrigger;
-
         // Registry bookkeeping for Physics2D (set on registration, so a clone gets its own).
         internal long physicsId;
 
-        public bool isTrigger { get => _isTrigger; set => _isTrigger = value; }
+        public bool isTrigger { get; set; }
 
         /// <summary>World shape from the transform's world position, rotation and lossy scale.</summary>
         internal Shape2D GetWorldShape()

@@ -5,10 +5,8 @@ namespace UnityEngine
     public class Collision2D
     {
         internal Collider2D collider;
-        internal ContactPoint2D[] _contacts;
 
         public GameObject gameObject => collider.gameObject;
-        public ContactPoint2D[] contacts => _contacts;
-
+        public ContactPoint2D[] contacts { get; internal set; }
     }
 }

@@ -3,9 +3,7 @@ namespace UnityEngine
 {
     public struct ContactPoint2D
     {
-        internal Vector2 _point;
-
         /// <summary>World point of the contact, on the other collider's surface.</summary>
-        public Vector2 point => _point;
+        public Vector2 point { get; internal set; }
     }
 }

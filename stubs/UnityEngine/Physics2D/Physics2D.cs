@@ -240,7 +240,7 @@ namespace UnityEngine
                     {
                         p.contacts = new ContactPoint2D[count];
                         for (int k = 0; k < count; k++)
-                            p.contacts[k] = new ContactPoint2D { _point = contactPoints[k] };
+                            p.contacts[k] = new ContactPoint2D { point = contactPoints[k] };
                         newSolid = true;
                     }
                     pending.Add(p);
@@ -259,13 +259,13 @@ namespace UnityEngine
                 return;
             }
             // a's view: the other collider is b.
-            var forA = new Collision2D { collider = b.collider, _contacts = new ContactPoint2D[p.contacts.Length] };
-            var forB = new Collision2D { collider = a.collider, _contacts = new ContactPoint2D[p.contacts.Length] };
+            var forA = new Collision2D { collider = b.collider, contacts = new ContactPoint2D[p.contacts.Length] };
+            var forB = new Collision2D { collider = a.collider, contacts = new ContactPoint2D[p.contacts.Length] };
             for (int k = 0; k < p.contacts.Length; k++)
             {
                 ContactPoint2D c = p.contacts[k];
-                forA._contacts[k] = new ContactPoint2D { _point = c._point };
-                forB._contacts[k] = new ContactPoint2D { _point = c._point };
+                forA.contacts[k] = new ContactPoint2D { point = c.point };
+                forB.contacts[k] = new ContactPoint2D { point = c.point };
             }
             SendToSide(a, "OnCollisionEnter2D", forA);
             SendToSide(b, "OnCollisionEnter2D", forB);
@@ -302,8 +302,8 @@ namespace UnityEngine
                 if (!s.Raycast(origin, dir, distance, out float d, out _)) continue;
                 rayHits.Add(new RaycastHit2D
                 {
-                    _point = origin + dir * d, distance = d,
-                    _collider = c
+                    point = origin + dir * d, distance = d,
+                    collider = c
                 });
             }
             rayHits.Sort(ByDistance);

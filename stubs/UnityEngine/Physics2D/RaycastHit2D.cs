@@ -3,11 +3,9 @@ namespace UnityEngine
 {
     public struct RaycastHit2D
     {
-        internal Vector2 _point;
         internal float distance;
-        internal Collider2D _collider;
 
-        public Vector2 point { get => _point; set => _point = value; }
-        public Collider2D collider => _collider;
+        public Vector2 point { get; internal set; }
+        public Collider2D collider { get; internal set; }
     }
 }

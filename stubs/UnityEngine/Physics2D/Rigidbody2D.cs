@@ -4,21 +4,14 @@ namespace UnityEngine
 {
     public class Rigidbody2D : Component
     {
-        private Vector2 _velocity;
-        private float _angularVelocity;
-        private float _gravityScale = 1f;
-        private bool _isKinematic;
-        private bool _simulated = true;
-        private bool _freezeRotation;
-
-        public Vector2 velocity { get => _velocity; set => _velocity = value; }
+        public Vector2 velocity { get; set; }
         /// <summary>Degrees per second about z.</summary>
-        public float angularVelocity { get => _angularVelocity; set => _angularVelocity = value; }
-        public float gravityScale { get => _gravityScale; set => _gravityScale = value; }
+        public float angularVelocity { get; set; }
+        public float gravityScale { get; set; } = 1f;
         /// <summary>A kinematic body ignores gravity but still moves by its velocity.</summary>
-        public bool isKinematic { get => _isKinematic; set => _isKinematic = value; }
-        public bool simulated { get => _simulated; set => _simulated = value; }
-        public bool freezeRotation { get => _freezeRotation; set => _freezeRotation = value; }
+        public bool isKinematic { get; set; }
+        public bool simulated { get; set; } = true;
+        public bool freezeRotation { get; set; }
 
         internal override void Engine_OnAdded()
         {

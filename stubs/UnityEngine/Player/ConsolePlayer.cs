@@ -2,7 +2,8 @@
 // `quit` or the end of input. press / release (Fire1; one frame runs), wait SECONDS (frames run),
 // key KEYCODE (down for one frame, which runs), click BUTTON (the topmost active object of that name,
 // as a touch meets it, is clicked in the next frame, which runs, if it is a button), type FIELD TEXT
-// (sets an active input field's text, then a frame runs), show (prints every active UI Text as `name: text`). PlayerPrefs are saved on quit.
+// (sets an active input field's text, then a frame runs), show (prints every active UI Text as
+// `name: text`). PlayerPrefs are saved on quit.
 using System;
 using System.Globalization;
 using System.IO;
