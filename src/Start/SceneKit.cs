@@ -80,9 +80,7 @@ public static class SceneKit
     /// <summary>A button whose onClick calls what the screen's button calls.</summary>
     public static Button Button(string name, Transform parent, UnityAction onClick, bool active = true)
     {
-        RectTransform rectTransform = Ui(name, parent, active);
-        rectTransform.gameObject.AddComponent<Image>().sprite = BlankSprite(1f, 1f);
-        Button button = rectTransform.gameObject.AddComponent<Button>();
+        Button button = Image(name, parent, active).gameObject.AddComponent<Button>();
         if (onClick != null)
         {
             button.onClick.AddListener(onClick);
