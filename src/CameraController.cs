@@ -211,7 +211,7 @@ public class CameraController : MonoBehaviour
         // waterfall platform
         else if (Mathf.Abs(groundAngle) > 80f)
         {
-            panTarget = PlayerController.instance.transform.position + DEFAULT_WATERFALL_OFFSET_FROM_BUNNY;
+            panTarget = PlayerController.instance.transform.position + WaterfallOffset;
         }
 
         // regular, non-flat platform

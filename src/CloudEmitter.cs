@@ -18,7 +18,7 @@ public class CloudEmitter : MonoBehaviour
     public float speedRandomFactor;
     public float scaleRandomFactor;
 
-    private bool isEmitting;
+    private bool isEmitting = true;
     private float lastEmissionTime;
     private float nextEmissionPeriod;
     private int cloudPoolIndex;
@@ -33,8 +33,8 @@ public class CloudEmitter : MonoBehaviour
 
     void FixedUpdate()
     {
-        // Emission is timed only here; the isEmitting flag is not checked.
-        if (Time.time - lastEmissionTime > nextEmissionPeriod)
+        // Emission is timed only here, while isEmitting is set.
+        if (isEmitting && Time.time - lastEmissionTime > nextEmissionPeriod)
         {
             Emit();
         }

@@ -46,7 +46,9 @@ public class GameAudio : MonoBehaviour {
 			}
 		}		
 		
-		audioSource.clip = selectedClip;
+		if (!isPaused) {
+			audioSource.clip = selectedClip;
+		}
 		
 		// Pitch is drawn around 1: with 0.2 it lies between 0.8 and 1.2. With zero, the last pitch
 		// stays.
@@ -54,7 +56,7 @@ public class GameAudio : MonoBehaviour {
 			audioSource.pitch = UnityEngine.Random.Range(1 - pitchRandomness, 1 + pitchRandomness);
 		}
 
-		// Resuming ignores delay, and the new clip assignment above still happens first.
+		// Resuming ignores delay and keeps the paused clip.
 		if (isPaused) {
 			audioSource.UnPause();
 		} else if (delay > 0) {

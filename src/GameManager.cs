@@ -311,9 +311,9 @@ public class GameManager : MonoBehaviour
     }
 
     public void OnTrajectoryBoostExpired() {
-        // Seconds from round start until expiry. If the boost expires outside a round, this is
-        // measured against the previous round's start.
-        trajectoryDuration = (float)(DateTime.Now - roundStartTime).TotalSeconds;
+        // Minutes from round start until expiry, as the round's length is. If the boost expires
+        // outside a round, this is measured against the previous round's start.
+        trajectoryDuration = (float)(DateTime.Now - roundStartTime).TotalMinutes;
     }
 
     public void OnHeadStartBoostExpired() {

@@ -707,6 +707,8 @@ public class Mountain
 
             currentElevation++;
 
+            numPlatformsGeneratedSinceYielded += 1;
+
             if (numPlatformsGeneratedSinceYielded >= PLATFORM_OPTIMIZATION_YIELD && executeAcrossMultipleFrames)
             {
                 numPlatformsGeneratedSinceYielded = 0;

@@ -102,8 +102,8 @@ public class MountainGenerator : MonoBehaviour {
         TerrainIllustrator.Instance.InitializeIllustration();        
         ConfigureColors();        
         mountains.Clear();
-        ArrayIndexOfCurrentMountainInPlay = 0;
         multiplierOffset = 0;
+        ArrayIndexOfCurrentMountainInPlay = 0;
         IsHeadStartActivated = false; 
     }
 
@@ -168,7 +168,7 @@ public class MountainGenerator : MonoBehaviour {
             // maxOffset is two thirds of the camera's minimum width after subtracting the last
             // mountain's ending platform, the bunny's downhill camera offset and a 2.5 margin. If
             // this falls below 3, the gaps shrink below 3.
-            float maxOffset = (CameraController.Instance.MinimumWidth - ((Mountain.GetLengthOfPlatform(mountains[mountains.Count - 1].EndingPlatform) + CameraController.DefaultDownhillOffsetFromBunny.x + 2.5f)) * 0.67f);
+            float maxOffset = (CameraController.Instance.MinimumWidth - (Mountain.GetLengthOfPlatform(mountains[mountains.Count - 1].EndingPlatform) + CameraController.DefaultDownhillOffsetFromBunny.x + 2.5f)) * 0.67f;
             if (mountains.Count == 1) {
                 anchor.x += 3f + (maxOffset - 3f) * 0.2f;               
             }

@@ -33,7 +33,7 @@ public class ParallaxLayer : MonoBehaviour {
             Vector3 position = renderer1.transform.position;
             position.x = starting + width1 / 2f - 0.05f;
             renderer1.transform.position = position;
-            starting += width1;
+            starting += width1 - 0.05f;
         }
         startingOrdinate = transform.position.y;
     }

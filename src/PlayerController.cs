@@ -488,8 +488,6 @@ using UnityEngine;
  
                  if (elapsedHeadStartTime >= totalHeadStartTime)
                  {
-                     Land();
-                         
                      // The head start always ends on the peak of mountain index 1. It is marked
                      // credited so that landing scores nothing.
                      GameObject platform = MountainGenerator.Instance.GetPeakPlatformOfMountain(1);
@@ -497,6 +495,7 @@ using UnityEngine;
                      Vector3 pos = transform.position;
                      pos.x = platform.transform.position.x;
                      transform.position = pos;
+                     Land();
                      cameraController.EndHeadStartMode();
                      cameraController.PanToPlatform(platform, true);
                      lastFlatSegmentLandedOn = platform;
@@ -505,7 +504,7 @@ using UnityEngine;
                  else
                  {
                      headStartVelocity += GRAVITY * Time.fixedDeltaTime;
-                     transform.Translate(headStartVelocity * Time.fixedDeltaTime);   
+                     transform.Translate(headStartVelocity * Time.fixedDeltaTime, Space.World);   
                      float currentAngle = transform.rotation.eulerAngles.z;
                      transform.rotation = Quaternion.Euler(new Vector3(0, 0, currentAngle + HEAD_START_ANGULAR_VELOCITY * Time.fixedDeltaTime));
                  }

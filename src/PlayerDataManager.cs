@@ -238,13 +238,13 @@ public class PlayerDataManager : MonoBehaviour
             }
 
             string dateString = PlayerPrefs.GetString("LastTimeGiftBoxWasClaimed");
-            // Stored in the current culture's format; if the device culture changes between saves,
-            // Parse may read it differently or throw.
-            return System.DateTime.Parse(dateString);
+            // Stored in the invariant culture's format, so a change of device culture between saves
+            // reads it the same.
+            return System.DateTime.Parse(dateString, System.Globalization.CultureInfo.InvariantCulture);
         }
         set
         {
-            PlayerPrefs.SetString("LastTimeGiftBoxWasClaimed", value.ToString());
+            PlayerPrefs.SetString("LastTimeGiftBoxWasClaimed", value.ToString(System.Globalization.CultureInfo.InvariantCulture));
             PlayerPrefs.Save();
         }
     }

@@ -121,7 +121,7 @@ public class ShopUIController : MonoBehaviour, IUIController
                 buyBunnyPopup.gameObject.SetActive(false);
                 saudiGamerPopup.gameObject.SetActive(false);
 
-                buyBunnyPriceText.text = shopBunny.ToString();
+                buyBunnyPriceText.text = shopBunny.carrotPrice.ToString();
             }
             else
             {
@@ -163,6 +163,7 @@ public class ShopUIController : MonoBehaviour, IUIController
         unlockAtMountainPopup.gameObject.SetActive(false);
         getCarrotsPopup.gameObject.SetActive(false);
         buyBunnyPopup.gameObject.SetActive(false);
+        saudiGamerPopup.gameObject.SetActive(false);
 
         IAPWarningPopup.gameObject.SetActive(true);
         IAPWarningContinueButton.gameObject.SetActive(true);

@@ -175,7 +175,6 @@ public class TerrainIllustrator : MonoBehaviour
             meshFilter.mesh = lastGeneratedMesh;
 
             MeshRenderer meshRenderer = newLayer.AddComponent<MeshRenderer>();
-            Material material = new Material(Shader.Find("Unlit/TerrainIllustratorShader"));
             meshRenderer.material = material;
 
             if (!illustrateImmediately)
@@ -400,7 +399,6 @@ public class TerrainIllustrator : MonoBehaviour
             startingPlatformMeshes.Add(meshFilter.mesh);
 
             MeshRenderer meshRenderer = newLayer.AddComponent<MeshRenderer>();
-            Material material = new Material(Shader.Find("Unlit/TerrainIllustratorShader"));
             meshRenderer.material = material;
         }
     }
