@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -87,10 +88,9 @@ public class BoostTests : GameTest
         Die();
         var round = Analytics.recordedEvents.Last(e => e.name == "Round Played").parameters;
         Assert.Equal(true, round["Used Trajectory"]);
-        // Recorded at expiry, in seconds since the round started (without expiry: the round's length).
+        // Recorded at expiry, in minutes since the round started as the length is (without expiry: the round's length).
         float length = Convert.ToSingle(round["Length"]), duration = Convert.ToSingle(round["Trajectory Duration"]);
-        Assert.NotEqual(length, duration);
-        Assert.InRange(duration, 0.01f, length * 60f);
+        Assert.InRange(duration, 0.01f, length * 0.99f);
     }
 
     [Fact]
@@ -126,13 +126,21 @@ public class BoostTests : GameTest
         Camera camera = Camera.main;
         float size = camera.orthographicSize;
         var sizes = new List<float>();
+        var flight = new List<float>();
         Assert.True(RunUntil(() => Player.State == PlayerController.BunnyState.HEADSTARTING, 3f));
-        while (Player.State == PlayerController.BunnyState.HEADSTARTING) { sizes.Add(camera.orthographicSize); Engine.Frame(); }
+        while (Player.State == PlayerController.BunnyState.HEADSTARTING) { sizes.Add(camera.orthographicSize); flight.Add(Player.transform.position.x); Engine.Frame(); }
+        // The spinning bunny still flies straight on towards the peak.
+        Assert.All(flight.Zip(flight.Skip(1)), p => Assert.True(p.Second >= p.First));
+        float peakX = mountains[1].PeakPlatform.transform.position.x;
+        Assert.InRange(flight.Last(), peakX - 1f, peakX + 1f);
         // The camera zooms to the head start's size (4: in, with this scene's camera) and back.
         Assert.True(sizes.Max(s => Mathf.Abs(s - size)) > 3f);
         Play("wait 1");
         GameObject peak = mountains[1].PeakPlatform;
         Assert.Equal(peak.transform.position.x, Player.transform.position.x, 2);
+        // Revived there, it stands where it landed.
+        GameManager.Instance.Continue();
+        Assert.Same(peak, Standing);
         Assert.Equal(size, camera.orthographicSize);
         Assert.Equal("x 4", UIManager.Instance.inGameUI.multiplierText.text);
         Jump(HoldTimeTo(PlatformAhead(peak, 2)));
@@ -142,6 +150,17 @@ public class BoostTests : GameTest
         Assert.True(HeadStartBoostManager.Instance.headStartBoostTimerUIParent.activeInHierarchy);
         Assert.Matches("^0(5:00|4:[45][0-9])$", HeadStartBoostManager.Instance.headStartBoostTimerText.text);
         Assert.Equal(3, MountainGenerator.Instance.Mountains[1].MountainIndex);
+
+        // Once it has run out during a round, the next round counts from x 1 again.
+        PlayerPrefs.SetString("LAST_TIME_OF_HEAD_START_BOOST_ACTIVATION_KEY", DateTime.Now.AddSeconds(-298).ToString());
+        Reload();
+        StartRound();
+        Assert.True(RunUntil(() => Player.State == PlayerController.BunnyState.IDLE, 5f));
+        Die();
+        RunRealSeconds(2.5);
+        Assert.False(HeadStartBoostManager.Instance.headStartBoostTimerUIParent.activeInHierarchy);
+        Play("click ReplayButton", "wait 1");
+        Assert.Equal("x 1", UIManager.Instance.inGameUI.multiplierText.text);
     }
 
     [Fact]
@@ -170,6 +189,14 @@ public class BoostTests : GameTest
         Assert.Equal(650, Carrots);
         Assert.True(Player.IsTrajectoryActivated);
         Assert.Equal("05:00", TrajectoryBoostManager.Instance.trajectoryBoostTimerText.text);
+
+        // The claim time reads back the same after the device's language has changed.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
+        PlayerDataManager.Instance.LastTimeGiftBoxWasClaimed = new DateTime(2026, 1, 13, 16, 0, 0);
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { Assert.Equal(new DateTime(2026, 1, 13, 16, 0, 0), PlayerDataManager.Instance.LastTimeGiftBoxWasClaimed); }
+        finally { CultureInfo.CurrentCulture = culture; }
 
         // The next box waits 5 minutes.
         PlayerDataManager.Instance.LastTimeGiftBoxWasClaimed = DateTime.Now.AddMinutes(-4);

@@ -127,6 +127,10 @@ public class RoundTests : GameTest
         Mountain first = Generator.Mountains[0];
         HopUntil(() => Standing == first.EndingPlatform);
         Assert.Equal(2, Generator.Mountains.Count); // the next one was generated once past the peak
+        // Its gap is 3 plus a fifth of the room above 3: two thirds of the camera's minimum width less
+        // the ending platform, the downhill offset and a 2.5 margin.
+        float room = (CameraController.Instance.MinimumWidth - (Mountain.GetLengthOfPlatform(first.EndingPlatform) + CameraController.DefaultDownhillOffsetFromBunny.x + 2.5f)) * 0.67f;
+        Assert.Equal(3f + (room - 3f) * 0.2f, Generator.Mountains[1].LeftAnchor.x - first.RightAnchor.x, 3);
         Assert.Equal("x 1", InGame.multiplierText.text);
         int score = Player.Score;
         Jump(HoldTimeTo(Generator.Mountains[1].StartingPlatform));

@@ -68,7 +68,12 @@ public class ShopTests : GameTest
         Assert.True(Shown(Shop.unlockAtMountainPopup));
         Assert.Equal("6", Shop.unlockAtMountainNumber.text);
 
-        Play("click ShopPopupCloseButton", "wait 1", "click GamerBunnyButton", "wait 1", "click VisitChannelButton", "wait 1");
+        // The carrots pack's warning, opened over the channel popup, shows alone.
+        Play("click ShopPopupCloseButton", "wait 1", "click GamerBunnyButton", "wait 1", "click CarrotsTabButton", "click CarrotsPackButton", "wait 1");
+        Assert.True(Shown(Shop.IAPWarningPopup));
+        Assert.False(Shown(Shop.saudiGamerPopup));
+
+        Play("click ShopPopupCloseButton", "wait 1", "click BunniesTabButton", "click GamerBunnyButton", "wait 1", "click VisitChannelButton", "wait 1");
         Assert.Equal(new[] { "https://youtube.com/user/ExampleChannel" }, Application.OpenedUrls);
         Assert.True(Entry(Id.SAUDIGAMERBUNNY).IsOwned);
         Assert.Equal(Id.SAUDIGAMERBUNNY, Selected);
