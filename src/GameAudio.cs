@@ -31,6 +31,12 @@ public class GameAudio : MonoBehaviour {
 			return;
 		}
 
+		// A paused clip resumes as it was: same clip and pitch, no delay, the order not advanced.
+		if (isPaused) {
+			UnPause();
+			return;
+		}
+
 		AudioClip selectedClip;
 		if (audioClips.Length <= 1) {
 			selectedClip = audioClips[0];
@@ -46,9 +52,7 @@ public class GameAudio : MonoBehaviour {
 			}
 		}		
 		
-		if (!isPaused) {
-			audioSource.clip = selectedClip;
-		}
+		audioSource.clip = selectedClip;
 		
 		// Pitch is drawn around 1: with 0.2 it lies between 0.8 and 1.2. With zero, the last pitch
 		// stays.
@@ -56,16 +60,11 @@ public class GameAudio : MonoBehaviour {
 			audioSource.pitch = UnityEngine.Random.Range(1 - pitchRandomness, 1 + pitchRandomness);
 		}
 
-		// Resuming ignores delay and keeps the paused clip.
-		if (isPaused) {
-			audioSource.UnPause();
-		} else if (delay > 0) {
+		if (delay > 0) {
 			audioSource.PlayDelayed(delay);	
 		} else {
 			audioSource.Play();
 		}
-
-		isPaused = false;
 	}
 
 	public void Pause() {
