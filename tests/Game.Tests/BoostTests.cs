@@ -127,16 +127,15 @@ public class BoostTests : GameTest
         float size = camera.orthographicSize;
         var sizes = new List<float>();
         var flight = new List<float>();
+        GameObject peak = mountains[1].PeakPlatform;
         Assert.True(RunUntil(() => Player.State == PlayerController.BunnyState.HEADSTARTING, 3f));
         while (Player.State == PlayerController.BunnyState.HEADSTARTING) { sizes.Add(camera.orthographicSize); flight.Add(Player.transform.position.x); Engine.Frame(); }
         // The spinning bunny still flies straight on towards the peak.
         Assert.All(flight.Zip(flight.Skip(1)), p => Assert.True(p.Second >= p.First));
-        float peakX = mountains[1].PeakPlatform.transform.position.x;
-        Assert.InRange(flight.Last(), peakX - 1f, peakX + 1f);
+        Assert.InRange(flight.Last(), peak.transform.position.x - 1f, peak.transform.position.x + 1f);
         // The camera zooms to the head start's size (4: in, with this scene's camera) and back.
         Assert.True(sizes.Max(s => Mathf.Abs(s - size)) > 3f);
         Play("wait 1");
-        GameObject peak = mountains[1].PeakPlatform;
         Assert.Equal(peak.transform.position.x, Player.transform.position.x, 2);
         // Revived there, it stands where it landed.
         GameManager.Instance.Continue();
@@ -193,9 +192,10 @@ public class BoostTests : GameTest
         // The claim time reads back the same after the device's language has changed.
         CultureInfo culture = CultureInfo.CurrentCulture;
         CultureInfo.CurrentCulture = new CultureInfo("en-US");
-        PlayerDataManager.Instance.LastTimeGiftBoxWasClaimed = new DateTime(2026, 1, 13, 16, 0, 0);
+        DateTime claimed = new DateTime(2026, 1, 13, 16, 0, 0);
+        PlayerDataManager.Instance.LastTimeGiftBoxWasClaimed = claimed;
         CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-        try { Assert.Equal(new DateTime(2026, 1, 13, 16, 0, 0), PlayerDataManager.Instance.LastTimeGiftBoxWasClaimed); }
+        try { Assert.Equal(claimed, PlayerDataManager.Instance.LastTimeGiftBoxWasClaimed); }
         finally { CultureInfo.CurrentCulture = culture; }
 
         // The next box waits 5 minutes.
