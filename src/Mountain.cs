@@ -1019,9 +1019,9 @@ public class Mountain
         float timeInterval = durationOfJump / numTimeIntervals;
 
         Vector3 startingPosition = fromPlatform.transform.position;
-        startingPosition.y += 0.971f; // this is the height of the player bunny (0.635 width 1 * 1.528 Local scale Y(1.5)) + unique offsets from peak platform (0.24) + 0.086137
+        startingPosition.y += PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS; // this is the height of the player bunny (0.635 width 1 * 1.528 Local scale Y(1.5)) + unique offsets from peak platform (0.24) + 0.086137
         Vector3 endPosition = toPlatform.transform.position;
-        endPosition.y += 0.971f;
+        endPosition.y += PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS;
 
         Vector3 gravity = PlayerController.instance.GRAVITY;
 
@@ -1250,7 +1250,7 @@ public class Mountain
 
     private IEnumerator InsertDirtPatchesCoroutine(bool executeAcrossMultipleFrames = true)
     {
-        float lastXSinceYielded = 0;
+        float xCoveredSinceYielded = 0;
 
         // first the easy part of the mountain
         float startX = GetCornerOfPlatform(platforms[0], PlatformCorner.UpperLeft).x + PEAK_DIRT_PATCH_MARGIN;
@@ -1304,7 +1304,7 @@ public class Mountain
                 float angleOfPair = UnityEngine.Random.Range(MIN_DIRT_PATCH_PAIR_ANGLE, MAX_DIRT_PATCH_PAIR_ANGLE);
                 angleOfPair *= (UnityEngine.Random.value < .5) ? 1 : -1;
                 float distanceBetweenPair = UnityEngine.Random.Range(MIN_DIRT_PATCH_PAIR_DISTANCE, MAX_DIRT_PATCH_PAIR_DISTANCE);
-                bool areBigTogether = UnityEngine.Random.value < .5f;
+                bool isFirstMemberBig = UnityEngine.Random.value < .5f;
 
                 Vector3 offsetOfPairMember = Vector3.right;
                 offsetOfPairMember *= distanceBetweenPair / 2;
@@ -1312,7 +1312,7 @@ public class Mountain
 
                 GameObject dirtPatch;
 
-                if (areBigTogether)
+                if (isFirstMemberBig)
                 {
                     dirtPatch = PoolManager.instance.GetPoolableObject(PoolableObjectId.BigDirtPatch);
                     bigDirtPatches.Add(dirtPatch);
@@ -1329,7 +1329,7 @@ public class Mountain
                 // Rotating by π puts the second member on the opposite side of the same centre.
                 offsetOfPairMember = MathUtils.RotateVectorIn2D(offsetOfPairMember, Mathf.PI);
 
-                if (areBigTogether)
+                if (isFirstMemberBig)
                 {
                     dirtPatch = PoolManager.instance.GetPoolableObject(PoolableObjectId.SmallDirtPatch);
                     smallDirtPatches.Add(dirtPatch);
@@ -1388,10 +1388,10 @@ public class Mountain
                     angleOfPair = -45f; // for reference
 
                     float distanceBetweenPair = UnityEngine.Random.Range(MIN_DIRT_PATCH_PAIR_DISTANCE, MAX_DIRT_PATCH_PAIR_DISTANCE);
-                    bool areBigTogether = UnityEngine.Random.value < .5f;
+                    bool isFirstMemberBig = UnityEngine.Random.value < .5f;
 
-                    int angleStepInDegrees = UnityEngine.Random.Range(0, 4) * 90;
-                    int angleOffsetInDegrees = UnityEngine.Random.Range(0, 4) * 90;
+                    int bigPatchRotationInDegrees = UnityEngine.Random.Range(0, 4) * 90;
+                    int smallPatchRotationInDegrees = UnityEngine.Random.Range(0, 4) * 90;
 
                     Vector3 offsetOfPairMember = Vector3.right;
                     offsetOfPairMember *= distanceBetweenPair / 2;
@@ -1399,7 +1399,7 @@ public class Mountain
 
                     GameObject dirtPatch;
 
-                    if (areBigTogether)
+                    if (isFirstMemberBig)
                     {
                         dirtPatch = PoolManager.instance.GetPoolableObject(PoolableObjectId.BigDirtPatch);
                         bigDirtPatches.Add(dirtPatch);
@@ -1411,11 +1411,11 @@ public class Mountain
                     }
 
                     dirtPatch.transform.position = dirtPatchCenter + offsetOfPairMember;
-                    dirtPatch.transform.rotation = Quaternion.Euler(0, 0, areBigTogether ? angleStepInDegrees : angleOffsetInDegrees);
+                    dirtPatch.transform.rotation = Quaternion.Euler(0, 0, isFirstMemberBig ? bigPatchRotationInDegrees : smallPatchRotationInDegrees);
 
                     offsetOfPairMember = MathUtils.RotateVectorIn2D(offsetOfPairMember, Mathf.PI);
 
-                    if (areBigTogether)
+                    if (isFirstMemberBig)
                     {
                         dirtPatch = PoolManager.instance.GetPoolableObject(PoolableObjectId.SmallDirtPatch);
                         smallDirtPatches.Add(dirtPatch);
@@ -1427,7 +1427,7 @@ public class Mountain
                     }
 
                     dirtPatch.transform.position = dirtPatchCenter + offsetOfPairMember;
-                    dirtPatch.transform.rotation = Quaternion.Euler(0, 0, areBigTogether ? angleOffsetInDegrees : angleStepInDegrees);
+                    dirtPatch.transform.rotation = Quaternion.Euler(0, 0, isFirstMemberBig ? smallPatchRotationInDegrees : bigPatchRotationInDegrees);
 
                     // then do the right pair
                     dirtPatchCenter = peakCenter;
@@ -1438,13 +1438,13 @@ public class Mountain
                     // The right pair mirrors the left pair's angle and swaps which size is
                     // doubled.
                     angleOfPair *= -1;
-                    areBigTogether = !areBigTogether;
+                    isFirstMemberBig = !isFirstMemberBig;
 
                     offsetOfPairMember = Vector3.right;
                     offsetOfPairMember *= distanceBetweenPair / 2;
                     offsetOfPairMember = MathUtils.RotateVectorIn2D(offsetOfPairMember, angleOfPair * Mathf.Deg2Rad);
 
-                    if (areBigTogether)
+                    if (isFirstMemberBig)
                     {
                         dirtPatch = PoolManager.instance.GetPoolableObject(PoolableObjectId.BigDirtPatch);
                         bigDirtPatches.Add(dirtPatch);
@@ -1456,11 +1456,11 @@ public class Mountain
                     }
 
                     dirtPatch.transform.position = dirtPatchCenter + offsetOfPairMember;
-                    dirtPatch.transform.rotation = Quaternion.Euler(0, 0, areBigTogether ? angleStepInDegrees : angleOffsetInDegrees + 123);
+                    dirtPatch.transform.rotation = Quaternion.Euler(0, 0, isFirstMemberBig ? bigPatchRotationInDegrees : smallPatchRotationInDegrees + 123);
 
                     offsetOfPairMember = MathUtils.RotateVectorIn2D(offsetOfPairMember, Mathf.PI);
 
-                    if (areBigTogether)
+                    if (isFirstMemberBig)
                     {
                         dirtPatch = PoolManager.instance.GetPoolableObject(PoolableObjectId.SmallDirtPatch);
                         smallDirtPatches.Add(dirtPatch);
@@ -1472,7 +1472,7 @@ public class Mountain
                     }
 
                     dirtPatch.transform.position = dirtPatchCenter + offsetOfPairMember;
-                    dirtPatch.transform.rotation = Quaternion.Euler(0, 0, areBigTogether ? angleOffsetInDegrees + 123 : angleStepInDegrees);
+                    dirtPatch.transform.rotation = Quaternion.Euler(0, 0, isFirstMemberBig ? smallPatchRotationInDegrees + 123 : bigPatchRotationInDegrees);
 
                     // and now we prepare to do the second part of the mountain
                     currentX = GetCornerOfPlatform(PeakPlatform, PlatformCorner.UpperRight).x + Mountain.PEAK_DIRT_PATCH_MARGIN;
@@ -1489,13 +1489,13 @@ public class Mountain
             else
             {
                 currentX += randomOffset;
-                lastXSinceYielded += randomOffset;
+                xCoveredSinceYielded += randomOffset;
 
                 // Only x progress counts towards the yield budget. The peak jump does not add to
                 // it.
-                if (lastXSinceYielded > DIRT_PATCH_OPTIMIZATION_YIELD && executeAcrossMultipleFrames)
+                if (xCoveredSinceYielded > DIRT_PATCH_OPTIMIZATION_YIELD && executeAcrossMultipleFrames)
                 {
-                    lastXSinceYielded = 0;
+                    xCoveredSinceYielded = 0;
                     yield return null;
                 }
             }
@@ -1511,8 +1511,7 @@ public class Mountain
         bool isDecoratingLeftWaterfallSide = IsFirstMountain ? false : true;
         // The first patch sits 4 to 6 below the waterfall top, then later patches step down by 2
         // to 6 until they reach the camera bottom limit.
-        float startingY = isDecoratingLeftWaterfallSide ? upperLeftCornerOfStartingPlatform.y - UnityEngine.Random.Range(4f, 6f) : upperRightCornerOfEndingPlatform.y - UnityEngine.Random.Range(4f, 6f);
-        float currentY = startingY;
+        float currentY = isDecoratingLeftWaterfallSide ? upperLeftCornerOfStartingPlatform.y - UnityEngine.Random.Range(4f, 6f) : upperRightCornerOfEndingPlatform.y - UnityEngine.Random.Range(4f, 6f);
 
         while (currentY > TerrainIllustrator.Instance.CAMERA_BOTTOM_LIMIT)
         {
@@ -1526,7 +1525,7 @@ public class Mountain
                 float angleOfPair = UnityEngine.Random.Range(MIN_WATERFALL_SIDE_DIRT_PATCH_ANGLE, MAX_WATERFALL_SIDE_DIRT_PATCH_ANGLE);
                 angleOfPair *= (UnityEngine.Random.value < .5) ? 1 : -1;
                 float distanceBetweenPair = UnityEngine.Random.Range(MIN_DIRT_PATCH_PAIR_DISTANCE, MAX_DIRT_PATCH_PAIR_DISTANCE);
-                bool areBigTogether = UnityEngine.Random.value < .5f;
+                bool isFirstMemberBig = UnityEngine.Random.value < .5f;
 
                 Vector3 offsetOfPairMember = Vector3.right;
                 offsetOfPairMember *= distanceBetweenPair / 2;
@@ -1534,7 +1533,7 @@ public class Mountain
 
                 GameObject dirtPatch;
 
-                if (areBigTogether)
+                if (isFirstMemberBig)
                 {
                     dirtPatch = PoolManager.instance.GetPoolableObject(PoolableObjectId.BigDirtPatch);
                     bigDirtPatches.Add(dirtPatch);
@@ -1550,7 +1549,7 @@ public class Mountain
 
                 offsetOfPairMember = MathUtils.RotateVectorIn2D(offsetOfPairMember, Mathf.PI);
 
-                if (areBigTogether)
+                if (isFirstMemberBig)
                 {
                     dirtPatch = PoolManager.instance.GetPoolableObject(PoolableObjectId.SmallDirtPatch);
                     smallDirtPatches.Add(dirtPatch);
@@ -1708,7 +1707,6 @@ public class Mountain
                 }
             }
             float timeElapsed = 0f;
-            Vector3 scale = Vector3.one;
 
             while (!decorationSquashEnded)
             {
@@ -1796,9 +1794,9 @@ public class Mountain
     private Vector3 CalculateBunnyVelocityBetweenPlatforms(GameObject fromPlatform, GameObject toPlatform, out float durationOfJump)
     {
         Vector3 startingPosition = fromPlatform.transform.position;
-        startingPosition.y += 0.971f; // this is the height of the player bunny (0.635 width 1 * 1.528 Local scale Y(1.5)) + unique offsets from peak platform (0.24) + 0.086137
+        startingPosition.y += PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS; // this is the height of the player bunny (0.635 width 1 * 1.528 Local scale Y(1.5)) + unique offsets from peak platform (0.24) + 0.086137
         Vector3 endPosition = toPlatform.transform.position;
-        endPosition.y += 0.971f;
+        endPosition.y += PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS;
 
         return CalculateBunnyVelocityBetweenPlatforms(startingPosition, endPosition, out durationOfJump);
     }
@@ -1900,7 +1898,7 @@ public class Mountain
             switch (mountainIndex)
             {
                 case 0:
-                    elevation = 4;
+                    elevation = FIRST_MOUNTAIN_ELEVATION;
                     break;
                 case 1:
                     elevation = 11;
