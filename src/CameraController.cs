@@ -228,24 +228,24 @@ public class CameraController : MonoBehaviour
 
     public void PanToBunny(CameraBunnyOffset cameraBunnyOffset, bool panQuickly = true)
     {
-        Vector3 panTarget;
+        Vector3 offsetFromBunny;
         switch (cameraBunnyOffset)
         {
             case CameraBunnyOffset.Uphill:
-                panTarget = UphillOffset;
+                offsetFromBunny = UphillOffset;
                 break;
             case CameraBunnyOffset.Downhill:
-                panTarget = DownhillOffset;
+                offsetFromBunny = DownhillOffset;
                 break;
             case CameraBunnyOffset.Waterfall:
-                panTarget = WaterfallOffset;
+                offsetFromBunny = WaterfallOffset;
                 break;
             default:
-                panTarget = Vector3.zero;
+                offsetFromBunny = Vector3.zero;
                 break;
         }
 
-        PanTarget = PlayerController.instance.transform.position + panTarget;
+        PanTarget = PlayerController.instance.transform.position + offsetFromBunny;
         this.panQuickly = panQuickly;
         State = CameraState.PANNING;
     }

@@ -917,8 +917,8 @@ using UnityEngine;
              Vector3 expectedSnapPointToPlatformCorner = new Vector3(BUNNY_BOTTOM_WIDTH, 0, 0);
              // Rotates a vector of bunny width to point down the slope from its upper corner. A
              // negative angle adds 180 so the vector points left.
-             float u = slantAngle > 0 ? slantAngle : slantAngle + 180;
-             expectedSnapPointToPlatformCorner = MathUtils.RotateVectorIn2D(expectedSnapPointToPlatformCorner, u * Mathf.Deg2Rad);
+             float offsetAngle = slantAngle > 0 ? slantAngle : slantAngle + 180;
+             expectedSnapPointToPlatformCorner = MathUtils.RotateVectorIn2D(expectedSnapPointToPlatformCorner, offsetAngle * Mathf.Deg2Rad);
              snapPoint = platformCorner + expectedSnapPointToPlatformCorner;
          }
          else
@@ -1002,8 +1002,8 @@ using UnityEngine;
           var clampedSquashTime = Mathf.Clamp(squashTime, minSquashTime, maxSquashTime);
           // Charge is normalised to 0..1 and mapped to a pitch of 0.85..1.15, so the squash sound
           // rises as the jump strengthens.
-          var sfxPitch = Mathf.Clamp(squashTime, 0, maxSquashTime) / maxSquashTime;
-          var clampedPitch = VelveZo.Range.Convert(sfxPitch, 0, 1, 0.85f, 1.15f);
+          var normalizedSquashTime = Mathf.Clamp(squashTime, 0, maxSquashTime) / maxSquashTime;
+          var clampedPitch = VelveZo.Range.Convert(normalizedSquashTime, 0, 1, 0.85f, 1.15f);
           GameManager.SfxManager.SetSfxPitch(SfxManager.SfxAudioId.SQUASH, clampedPitch);
  
           if (squashTime > maxSquashTime)
@@ -1043,9 +1043,9 @@ using UnityEngine;
       
       private float CalculateSquashTime()
       {
-          var squashTimecorrection = 0.1f;
+          var squashTimeCorrection = 0.1f;
 
-          var squashTime = Time.time - squashStartTime + squashTimecorrection;
+          var squashTime = Time.time - squashStartTime + squashTimeCorrection;
           
           // Returns -1 past the cancel window. Jump then multiplies the velocity by -1, so callers
           // must not reach here after an unsquash.
