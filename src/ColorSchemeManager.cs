@@ -225,13 +225,13 @@ public class ColorSchemeManager : MonoBehaviour {
 		} else {
 			// With no current theme IndexOf gives -1, so the increment starts the cycle at the
 			// first theme.
-			int contIndex = colorSchemes.IndexOf(ColorScheme);
-			contIndex++;
+			int schemeIndex = colorSchemes.IndexOf(ColorScheme);
+			schemeIndex++;
 			// Wraps to the start: after the seventh theme (index 6) comes index 0.
-			if (contIndex >= colorSchemes.Count) {
-				contIndex = 0;	
+			if (schemeIndex >= colorSchemes.Count) {
+				schemeIndex = 0;	
 			}
-			_colorScheme = colorSchemes[contIndex];
+			_colorScheme = colorSchemes[schemeIndex];
 		}
 
 		// Property names must match the shaders' exposed colours, or the call sets nothing

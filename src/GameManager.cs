@@ -134,11 +134,11 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The parameter name is kept as is. Pass false to replay on the world already generated.
+    /// Pass false to replay on the world already generated.
     /// </summary>
-    public void Play(bool initializeWord)
+    public void Play(bool initializeWorld)
     {
-        if (initializeWord)
+        if (initializeWorld)
         {
             InitializeWorld();
         }

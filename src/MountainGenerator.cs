@@ -170,16 +170,16 @@ public class MountainGenerator : MonoBehaviour {
             // this falls below 3, the gaps shrink below 3.
             float maxOffset = (CameraController.Instance.MinimumWidth - (Mountain.GetLengthOfPlatform(mountains[mountains.Count - 1].EndingPlatform) + CameraController.DefaultDownhillOffsetFromBunny.x + 2.5f)) * 0.67f;
             if (mountains.Count == 1) {
-                anchor.x += 3f + (maxOffset - 3f) * 0.2f;               
+                anchor.x += MIN_OFFSET_BETWEEN_MOUNTAINS + (maxOffset - MIN_OFFSET_BETWEEN_MOUNTAINS) * 0.2f;               
             }
             else if (mountains.Count <= 4) {               
-                anchor.x += 3f + (maxOffset - 3f) * 0.33f;
+                anchor.x += MIN_OFFSET_BETWEEN_MOUNTAINS + (maxOffset - MIN_OFFSET_BETWEEN_MOUNTAINS) * 0.33f;
             }
             else if (mountains.Count <= 7) {
-                anchor.x += 3f + (maxOffset - 3f) * 0.67f;
+                anchor.x += MIN_OFFSET_BETWEEN_MOUNTAINS + (maxOffset - MIN_OFFSET_BETWEEN_MOUNTAINS) * 0.67f;
             }
             else {
-                anchor.x += 3f + (maxOffset - 3f) * 0.8f;
+                anchor.x += MIN_OFFSET_BETWEEN_MOUNTAINS + (maxOffset - MIN_OFFSET_BETWEEN_MOUNTAINS) * 0.8f;
             }
             return anchor;
         }
@@ -213,9 +213,9 @@ public class MountainGenerator : MonoBehaviour {
     /// and the new ones.
     /// </summary>
     public void ActivateHeadStart() {        
-        int bunnylocation = PlayerDataManager.Instance.HighestPeakReached;
+        int bunnyLocation = PlayerDataManager.Instance.HighestPeakReached;
         if (!IsHeadStartActivated) {
-            multiplierOffset = bunnylocation - 1;
+            multiplierOffset = bunnyLocation - 1;
             GenerateMountain(true);
             mountains[0].PlantSpring();
             mountains[1].UprootBigCarrot();

@@ -147,10 +147,10 @@ public class TerrainIllustrator : MonoBehaviour
                 float extraAngleFactor = l > 2 && (Mathf.Abs(ordinates[i] - peakOrdinate) <= 0.01f) ? 0.25f : 1f;
                 // Each deeper layer is moved sideways by tan(angle) * depth; at 45 degrees and
                 // depth 1.2 that is 1.2 units.
-                float circleCoordinateX = P1.x + Mathf.Tan(angle * extraAngleFactor) * layers[l].depth;
-                float circleCoordinateY = P1.y - layers[l].depth;
+                float layerVertX = P1.x + Mathf.Tan(angle * extraAngleFactor) * layers[l].depth;
+                float layerVertY = P1.y - layers[l].depth;
 
-                terrainVerts[i][l] = new Vector2(circleCoordinateX, circleCoordinateY);
+                terrainVerts[i][l] = new Vector2(layerVertX, layerVertY);
             }
         }
 
