@@ -32,7 +32,7 @@ public class PeakSkin : MonoBehaviour {
         // Placed midway between the peak platform's position and its upper-right corner, 0.971
         // above its surface.
         desiredPosition.x = (pointSurface.x + peakCorner.x) * 0.5f;
-        desiredPosition.y = pointSurface.y + 0.971f;
+        desiredPosition.y = pointSurface.y + PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS;
         transform.position = desiredPosition;
         // Regular skins are flipped to face left, toward the downhill hops; tease bunnies face
         // right.

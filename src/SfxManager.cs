@@ -121,15 +121,13 @@ public class SfxManager : MonoBehaviour
 
     private SfxAudio GetSfxAudio(SfxAudioId id)
     {
-        SfxAudio sfxAudio;
         int sfxListIndex;
-        bool pass = sfxIndices.TryGetValue(id, out sfxListIndex);
+        bool found = sfxIndices.TryGetValue(id, out sfxListIndex);
 
-        if (!pass)
+        if (!found)
             return null;
 
-        sfxAudio = sfxList[sfxListIndex];
-        return sfxAudio;
+        return sfxList[sfxListIndex];
     }
 
     private void LoadSfxList()

@@ -179,19 +179,19 @@ public class TutorialUIController : MonoBehaviour, IUIController
         Vector3 playerPos = PlayerController.instance.transform.position;
         GameObject startingPlatform = MountainGenerator.Instance.GetStartingPlatformOfMountain(0);
         Vector3 secondPlatformPos = MountainGenerator.Instance.GetPlatformRelativeToThisPlatform(startingPlatform, 2).transform.position;
-        secondPlatformPos.y += 0.971f;
+        secondPlatformPos.y += PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS;
 
-        float UtoobVelocityX = 2 * (secondPlatformPos.y - (PlayerController.instance.BASE_JUMP_VELOCITY.y / PlayerController.instance.BASE_JUMP_VELOCITY.x * (secondPlatformPos.x - playerPos.x)) - playerPos.y);
-        UtoobVelocityX /= PlayerController.instance.GRAVITY.y;
+        float flightTime = 2 * (secondPlatformPos.y - (PlayerController.instance.BASE_JUMP_VELOCITY.y / PlayerController.instance.BASE_JUMP_VELOCITY.x * (secondPlatformPos.x - playerPos.x)) - playerPos.y);
+        flightTime /= PlayerController.instance.GRAVITY.y;
         // If the term under the root is negative, Mathf.Sqrt returns NaN, and so does the hold
         // time.
-        UtoobVelocityX = Mathf.Sqrt(UtoobVelocityX);
+        flightTime = Mathf.Sqrt(flightTime);
 
-        float velocityY = (secondPlatformPos.x - playerPos.x) / UtoobVelocityX;
+        float velocityX = (secondPlatformPos.x - playerPos.x) / flightTime;
         // Example: dx 10 over a root of 5 gives 2, and a BASE_JUMP_VELOCITY.x of 2 gives 2 / 2.4 -
         // 0.1 ≈ 0.73 s of holding. A result of zero or less switches to TIMETORELEASE on the first
         // HOLDING frame.
-        float timeNeeded = velocityY / (1.20f * PlayerController.instance.BASE_JUMP_VELOCITY.x) - 0.1f;
+        float timeNeeded = velocityX / (PlayerController.JUMP_CHARGE_SCALE * PlayerController.instance.BASE_JUMP_VELOCITY.x) - 0.1f;
 
         return timeNeeded;
     }
