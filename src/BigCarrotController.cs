@@ -61,15 +61,15 @@ public class BigCarrotController : Carrot
 			// index order.
 			for(int i = numCarrotsCredited; i < Mathf.CeilToInt(timeElapsed / 0.1f) && i < numLiveParticles; i++)
 			{
-				Vector3 worldPosition = Camera.main.WorldToScreenPoint(smallCarrotParticles[i].position);
+				Vector3 screenPosition = Camera.main.WorldToScreenPoint(smallCarrotParticles[i].position);
 				// Lerps in screen space by a fixed fraction each step, so the motion eases out as
 				// it nears the counter.
-				worldPosition = Vector3.Lerp(worldPosition, target, UI_ANIMATION_SPEED * Time.fixedDeltaTime);
-				smallCarrotParticles[i].position = Camera.main.ScreenToWorldPoint(worldPosition);
+				screenPosition = Vector3.Lerp(screenPosition, target, UI_ANIMATION_SPEED * Time.fixedDeltaTime);
+				smallCarrotParticles[i].position = Camera.main.ScreenToWorldPoint(screenPosition);
 
 				// Within 25 screen units counts as arrived; the particle is moved to the origin
 				// and one carrot is added to the counter.
-				if(MathUtils.Are2DPointsAlmostEqual(worldPosition, target, 25, true))
+				if(MathUtils.Are2DPointsAlmostEqual(screenPosition, target, 25, true))
 				{
 					smallCarrotParticles[i].position = Vector3.zero;
 					UIManager.Instance.inGameUI.IncrementCarrotsText(true, 1);

@@ -77,12 +77,10 @@ public class BunniesManager : MonoBehaviour
 
 	public Bunny GetBunny(BunnyId id)
 	{
-		Bunny bunny;
 		int skinIndex;
 		bool bunnyFound = skinIndices.TryGetValue(id, out skinIndex);
 		if(!bunnyFound){return null;}
-		bunny = bunnies[skinIndex];
-		return bunny;
+		return bunnies[skinIndex];
 	}
 
 	void DisableAllBunnies()

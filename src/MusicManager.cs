@@ -124,14 +124,12 @@ public class MusicManager : MonoBehaviour {
     }
 
     private MusicAudio GetMusicAudio(MusicAudioId id) {
-        MusicAudio musicAudio;
         int index;
         bool successfulSearch = musicIndices.TryGetValue(id, out index);
         if (!successfulSearch) {
             return null;
         }
-        musicAudio = musicList[index];
-        return musicAudio;
+        return musicList[index];
     }
 
     private void LoadMusicList() {

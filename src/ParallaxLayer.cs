@@ -22,18 +22,16 @@ public class ParallaxLayer : MonoBehaviour {
             spriteWidths[i] = renderer.sprite.bounds.size.x;
             spriteTransforms[i] = renderer.transform;
         }
-        SpriteRenderer renderer0 = spriteRenderers[0];
-        float width0 = spriteWidths[0];
-        float starting = renderer0.transform.position.x + width0 / 2f;
+        float rightEdge = spriteRenderers[0].transform.position.x + spriteWidths[0] / 2f;
         // Each sprite is placed flush after the previous one, overlapping it by 0.05 to hide
         // seams. This relies on the array order matching left to right and on at least one sprite.
         for (int j = 1; j < spriteRenderers.Length; j++) {
-            SpriteRenderer renderer1 = spriteRenderers[j];
-            float width1 = spriteWidths[j];
-            Vector3 position = renderer1.transform.position;
-            position.x = starting + width1 / 2f - 0.05f;
-            renderer1.transform.position = position;
-            starting += width1 - 0.05f;
+            SpriteRenderer renderer = spriteRenderers[j];
+            float width = spriteWidths[j];
+            Vector3 position = renderer.transform.position;
+            position.x = rightEdge + width / 2f - 0.05f;
+            renderer.transform.position = position;
+            rightEdge += width - 0.05f;
         }
         startingOrdinate = transform.position.y;
     }
@@ -47,12 +45,12 @@ public class ParallaxLayer : MonoBehaviour {
         if (CameraController.Instance.transform.position.x - Camera.main.orthographicSize * Camera.main.aspect > 
             spriteTransforms[indexOfLeftMostSprite].position.x + spriteWidths[indexOfLeftMostSprite]) {          
             // The sprite before the left-most one, wrapping around, is the current right-most one.
-            int indexOfOtherSprite = indexOfLeftMostSprite == 0 ? spriteRenderers.Length - 1 : indexOfLeftMostSprite - 1; 
-            float positionOfOtherSprite = spriteTransforms[indexOfOtherSprite].position.x + spriteWidths[indexOfOtherSprite] * 0.5f;
-            Vector3 position2 = spriteTransforms[indexOfLeftMostSprite].position;
+            int indexOfRightMostSprite = indexOfLeftMostSprite == 0 ? spriteRenderers.Length - 1 : indexOfLeftMostSprite - 1; 
+            float rightEdgeOfRightMostSprite = spriteTransforms[indexOfRightMostSprite].position.x + spriteWidths[indexOfRightMostSprite] * 0.5f;
+            Vector3 leftMostPosition = spriteTransforms[indexOfLeftMostSprite].position;
             // The 0.02 overlap hides the join when the sprite is moved to the right end.
-            position2.x = positionOfOtherSprite + spriteWidths[indexOfLeftMostSprite] * 0.5f - 0.02f;
-            spriteTransforms[indexOfLeftMostSprite].position = position2;
+            leftMostPosition.x = rightEdgeOfRightMostSprite + spriteWidths[indexOfLeftMostSprite] * 0.5f - 0.02f;
+            spriteTransforms[indexOfLeftMostSprite].position = leftMostPosition;
             // Advances around the ring so the next sprite becomes the left-most.
             indexOfLeftMostSprite = indexOfLeftMostSprite == spriteRenderers.Length - 1 ? 0 : indexOfLeftMostSprite + 1;
         }
