@@ -1435,8 +1435,8 @@ public class Mountain
                     dirtPatchCenter.y += dirtPatchOffset.y;
                     dirtPatchCenter.z = MountainGenerator.Instance.smallDirtPatchPrefab.transform.position.z;
 
-                    // The right pair mirrors the left pair's angle and swaps which size is
-                    // doubled.
+                    // The right pair mirrors the left pair's angle and swaps which member is
+                    // the big one.
                     angleOfPair *= -1;
                     isFirstMemberBig = !isFirstMemberBig;
 
